@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Scope
+{
+	public class AuthoringARCamera : MonoBehaviour
+	{
+		
+	}
+}

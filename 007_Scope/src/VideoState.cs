@@ -1,0 +1,11 @@
+namespace Scope
+{
+	/// <summary>
+	/// Playback state of a video card.
+	/// </summary>
+	public enum VideoState {
+		Stopped,
+		Playing,
+		Paused
+	}
+}

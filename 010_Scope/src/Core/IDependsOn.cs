@@ -1,0 +1,10 @@
+namespace Scope.Core
+{
+    /// <summary>
+    /// Receives dependency T through Satisfy.
+    /// </summary>
+    public interface IDependsOn<T>
+    {
+        void Satisfy(T dependency);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Scope.Core
+{
+    /// <summary>
+    /// Returns whether this contact may be called.
+    /// </summary>
+    public interface IOutgoingCallValidator
+    {
+        bool ValidateContact(IContact contact);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Scope.Core.NetworkServices
+{
+  public interface IBoltSetupHelper : IService
+  {
+    /// <summary>
+    /// Start and Stop bracket the networking setup.
+    /// </summary>
+    void Start();
+    void Stop();
+  }
+}

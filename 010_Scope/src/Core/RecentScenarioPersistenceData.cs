@@ -1,0 +1,11 @@
+using System;
+
+namespace Scope.Core
+{
+	public class RecentScenarioPersistenceData
+	{
+		public string Id { get; set; }
+
+		public DateTime AccessTime { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Scope.Core.UI
+{
+    /// <summary>
+    /// Releases the resources held by a UI element.
+    /// </summary>
+    public interface ICleanupElement
+    {
+		void CleanUp();
+	}
+}

@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+
+namespace Scope.Core
+{
+    /// <summary>
+    /// Has no payload; only the event name is logged.
+    /// </summary>
+    public class ContinueScenarioSessionEventData : ScenarioSessionEventData
+    {
+        public override string EventName
+        {
+            get { return "continue_session"; }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Newtonsoft.Json.Linq;
+using Scope.UnityEditor.Bundler;
+using UnityEngine;
+using Scope.CoreServices.Inspectable;
+using Scope.CoreServices;
+
+namespace Scope.BundleLoader.Components {
+  /// <summary>
+  /// Restores an image tracking target; only the listed properties are copied.
+  /// </summary>
+  public class ScopeImageTrackableSerializer : ScopeTrackableSerializer<ScopeImageTrackable> {
+    public ScopeImageTrackableSerializer(IWorkLinkDeserializer deserializer, IUnitySceneSerializer unitySceneSerializer) : base(deserializer, unitySceneSerializer) {
+    }
+    protected override string[] PropertiesToSerialize => new string[] { "Height", "Mode", "Texture", "ExtendedTracking", "Name", "PrimaryAlignmentTarget" };
+  }
+}

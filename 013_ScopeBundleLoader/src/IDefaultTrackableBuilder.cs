@@ -1,0 +1,15 @@
+using Scope.Core;
+using Scope.Trackers;
+
+namespace Scope.BundleLoader
+{
+	/// <summary>
+	/// Builds a fallback trackable when the bundle has none. The surface variant is built relative
+	/// to an existing trackable.
+	/// </summary>
+	public interface IDefaultTrackableBuilder
+	{
+		public IScopeTrackable BuildDefaultTrackable();
+		public IScopeTrackable BuildDefaultSurfaceTrackable(IScopeTrackable reference);
+	}
+}

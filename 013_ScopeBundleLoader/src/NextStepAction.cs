@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Scope.BundleLoader
+{
+	/// <summary>
+	/// Marker action that carries no data.
+	/// </summary>
+	public class NextStepAction : IStepUIAction
+	{
+	}
+
+}

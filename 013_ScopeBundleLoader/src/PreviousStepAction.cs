@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Scope.BundleLoader
+{
+	/// <summary>
+	/// Marker action that carries no data.
+	/// </summary>
+	public class PreviousStepAction : IStepUIAction
+	{
+	}
+}

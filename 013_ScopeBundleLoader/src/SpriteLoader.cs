@@ -1,0 +1,49 @@
+using System;
+using System.Threading.Tasks;
+using Scope.Core;
+using UnityEngine;
+
+namespace Scope.BundleLoader
+{
+	public class SpriteLoader : AssetLoader<Sprite>, ISpriteLoader
+	{
+		private readonly ITextureLoader textureLoader;
+		private readonly IScenarioMediaCache scenarioMediaCache;
+
+		public SpriteLoader(IBundleDirectoryProvider bundleDirectoryProvider, 
+			IFileSystem fileSystem,
+			ITextureLoader textureLoader,
+			IScenarioMediaCache scenarioMediaCache) : base(bundleDirectoryProvider, fileSystem)
+		{
+			this.textureLoader = textureLoader ?? throw new ArgumentNullException(nameof(textureLoader));
+			this.scenarioMediaCache = scenarioMediaCache ?? throw new ArgumentNullException(nameof(scenarioMediaCache));
+		}
+
+		/// <summary>
+		/// Returns the cached sprite for an id when there is one, so one texture maps to one sprite
+		/// per cache.
+		/// </summary>
+		public override async Task<Sprite> LoadAssetAsync(AssetId id)
+		{
+			if(scenarioMediaCache.SpriteLookup.TryGetValue(id, out Sprite sprite))
+			{
+				return sprite;
+			}
+
+			// Returns null when no texture loads, and nothing is cached, so a later call will try
+			// again.
+			var texture = await textureLoader.LoadTextureAsync(id, convertSRGBColor: true);
+
+			if (texture == null) return null;
+
+			// Covers the whole texture, with the pivot at its bottom-left corner.
+			sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
+			// Add throws if the id is already present, e.g. when two overlapping loads of one id
+			// both miss the cache before either finishes.
+			scenarioMediaCache.SpriteLookup.Add(id, sprite);
+
+			return sprite;
+		}
+	}
+
+}
