@@ -56,7 +56,7 @@ namespace Scope.RemoteAR
         /// </summary>
         public void StartRecording(IFileRecordingStreamProvider streamProvider)
         {
-            stream = streamProvider.CreateStream(StreamType.SESSION);            
+            stream = streamProvider.CreateStream(StreamType.ANNOTATIONLOG);            
             frameWriter = new StreamWriter(stream);
 
             RecordingManifest recordingManifest = new RecordingManifest

@@ -2,12 +2,12 @@ namespace Scope {
   public static class Endpoints {
     // Modes (Staging vs Production)
     public enum APIMode {
-      Production,
-      Staging,
-      Custom
+      PRODUCTION,
+      STAGING,
+      CUSTOM_API_URL
     };
 
-    public static APIMode MODE = APIMode.Production;
+    public static APIMode MODE = APIMode.PRODUCTION;
 
     // Main API URLs
     public const string STAGING_API_URL = "https://staging.api.example";
@@ -32,9 +32,9 @@ namespace Scope {
     /// </summary>
     public static string GetApiURL(APIMode mode) {
       switch (mode) {
-        case APIMode.Staging:
+        case APIMode.STAGING:
           return STAGING_API_URL;
-        case APIMode.Custom:
+        case APIMode.CUSTOM_API_URL:
           return CUSTOM_API_URL;
         default:
           return PRODUCTION_API_URL;

@@ -73,7 +73,6 @@ namespace Scope
         /// Each read creates the folder if it is missing, so callers can write to the returned path
         /// without checking.
         /// </summary>
-        [HideInInspector]
         public static string TempDir
         {
             get

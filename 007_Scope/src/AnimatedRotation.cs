@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Scope.Publishing;
 using Scope.Extensions;
-using ScopeSDK;
+using static Scope.ScopeSDK;
 
 namespace Scope
 {

@@ -1,5 +1,4 @@
 using System;
-using ScopeSDK;
 using UnityEngine;
 using Scope.Publishing;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Scope;
 
 /// <summary>
 /// Draws a line from this object to the target, with a text label turned to face the AR camera.

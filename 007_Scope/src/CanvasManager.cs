@@ -1,4 +1,3 @@
-using Scope.VirtualReality;
 using UnityEngine;
 
 namespace Scope

@@ -28,6 +28,10 @@ namespace Scope {
             return list == null || list.Count() == 0;
         }
 
+        public static string Join(this IEnumerable<string> values, string separator) {
+            return string.Join(separator, values);
+        }
+
         public static int IndexOf<T>(this IReadOnlyList<T> self, T elementToFind) {
             int i = 0;
             foreach (T element in self) {

@@ -1,4 +1,3 @@
-using Scope.Channels;
 using Scope.Publishing;
 using UnityEngine;
 

@@ -56,7 +56,7 @@ namespace Scope {
                 if (GhostGuide == null) {
                     return base.Pivot;
                 }
-                cachedPivot = GhostGuide.transform.ComputeLocalBoundsFromMeshRenderers().center;
+                cachedPivot = Util.ComputeLocalBoundsFromMeshRenderers(GhostGuide.transform).center;
                 return (Vector3)cachedPivot;
             }
         }

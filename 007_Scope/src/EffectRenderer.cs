@@ -1,4 +1,5 @@
 using UnityEngine;
+using Scope;
 
 /// <summary>
 /// Creates, the first time it is enabled, a hidden child that copies the parent's mesh or sprite

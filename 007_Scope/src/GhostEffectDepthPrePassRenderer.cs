@@ -1,4 +1,5 @@
 using UnityEngine;
+using Scope;
 
 /// <summary>
 /// An overlay renderer that uses the shared depth pre-pass material.

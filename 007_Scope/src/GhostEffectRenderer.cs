@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GhostEffectRenderer : IGhostEffectRenderer
+public class GhostEffectRenderer : Scope.IGhostEffectRenderer
 {
     public Material[] GhostMaterials { get; }
     private readonly Material GhostMaterial;

@@ -1,5 +1,4 @@
 using System;
-using Scope.Channels;
 using UnityEngine;
 
 namespace Scope

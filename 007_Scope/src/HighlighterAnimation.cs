@@ -1,5 +1,4 @@
 using System;
-using Scope.Channels;
 using Scope.Publishing;
 using UnityEngine;
 

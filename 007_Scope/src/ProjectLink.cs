@@ -1,4 +1,3 @@
-using Scope.Core.PersistentState;
 using UnityEngine;
 
 namespace Scope

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Scope.Core.UserProfile;
 using Scope.UI;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using Scope.Publishing;
 
 namespace Scope
 {
-    using Scope.Channels;
     using UnityEngine;
 
     /// <summary>

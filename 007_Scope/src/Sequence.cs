@@ -21,7 +21,7 @@ namespace Scope
     private List<Step> sequenceSteps = new List<Step> { };
 
     [WorkLinkPublish]
-    [SerializeField]
+    [field: SerializeField]
     public string _name { get; set; }
 
     [SerializeField]

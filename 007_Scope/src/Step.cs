@@ -38,7 +38,7 @@ namespace Scope
     private int id;
 
     [WorkLinkPublish]
-    [SerializeField]
+    [field: SerializeField]
     public string _name { get; set; }
 
     [WorkLinkPublish]

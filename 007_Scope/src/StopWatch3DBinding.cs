@@ -41,7 +41,7 @@ namespace Scope
 			}
 			catch (System.FormatException)
 			{
-				Debug.LogWarning("Invalid string format! Please use a format like {0:00}:{1:00}:{2:00}:{3:000}");
+				UnityEngine.Debug.LogWarning("Invalid string format! Please use a format like {0:00}:{1:00}:{2:00}:{3:000}");
 			}
 		}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ScopeSDK;
 using Scope.Publishing;
 
 namespace Scope {

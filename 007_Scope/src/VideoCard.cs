@@ -1,5 +1,3 @@
-using Scope.Core.Assets;
-using Scope.Core.Assets.AssetImport;
 using UnityEngine;
 using UnityEngine.Video;
 

@@ -9,7 +9,7 @@ namespace Scope
     public static bool MoreVisible(this Visibility lhs, Visibility rhs)
     {
         // Custom is not part of the ordering. Compared with Custom, the other value is judged by
-        // its position relative to LabelOnly or ContentOnly.
+        // its position relative to Ghosted or Solid.
         if (lhs == Visibility.Custom || rhs == Visibility.Custom)
         {
           if (lhs == rhs)
@@ -18,11 +18,11 @@ namespace Scope
           }
           else if (lhs == Visibility.Custom)
           {
-            return rhs <= Visibility.LabelOnly;
+            return rhs <= Visibility.Ghosted;
           }
           else
           {
-            return lhs >= Visibility.ContentOnly;
+            return lhs >= Visibility.Solid;
           }
         }
 

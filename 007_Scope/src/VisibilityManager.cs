@@ -68,7 +68,7 @@ namespace Scope {
             foreach (var group in groups) {
                 var showMode = group.VisibilityFor(modality);
                 // Groups that don't apply to this modality contribute nothing, not even a Hide.
-                if (showMode == ShowMode.NotApplicable) {
+                if (showMode == ShowMode.Default) {
                     continue;
                 }
 
@@ -222,7 +222,7 @@ namespace Scope {
 
         private static Visibility ComputeInheritedVisibility(ScopeAsset asset) {
             // A root asset behaves as if its parent were ShowUnHighlighted.
-            var parentIsOnScreen = asset.Parent != null ? asset.Parent.Visibility : Visibility.ShowUnHighlighted;
+            var parentIsOnScreen = asset.Parent != null ? asset.Parent.Visibility : Visibility.Solid;
 
             // A child is never more visible than its parent unless it overrides parent visibility;
             // e.g. parent Hide with default ShowUnHighlighted gives Hide, while parent

@@ -5,7 +5,6 @@ using Scope.Core;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Linq;
-using QuadTexcoords = global::QuadTexcoords;
 
 namespace Scope.RemoteAR.SessionPlayback
 {
@@ -105,7 +104,7 @@ namespace Scope.RemoteAR.SessionPlayback
                 {
                     if (evnt is CreateRecorderEvent)
                     {
-                        if (evnt.EventClass == RecorderEventClass.Precision)
+                        if (evnt.EventClass == RecorderEventClass.WORKSPACE)
                         {
                             // A 1x1 placeholder; LoadImage resizes it when pixel data arrives, so
                             // the texture handed out later is the same instance.
@@ -120,7 +119,7 @@ namespace Scope.RemoteAR.SessionPlayback
                     }
                     else if (evnt is DeleteRecorderEvent)
                     {
-                        if (evnt.EventClass == RecorderEventClass.Precision)
+                        if (evnt.EventClass == RecorderEventClass.WORKSPACE)
                         {
                             PrecisionImages.Remove(evnt.ObjectID);
                             continue;
@@ -149,14 +148,14 @@ namespace Scope.RemoteAR.SessionPlayback
                         // && binds tighter than ||, so a Camera property on a precision object
                         // takes this branch whatever its event class; either way the event must be
                         // an UpdatePrecisionFrameDataEvent or the cast throws.
-                        if (evnt.EventClass == RecorderEventClass.Precision && @event.RecorderEventProperty == RecorderEventProperty.Pixels || @event.RecorderEventProperty == RecorderEventProperty.Camera)
+                        if (evnt.EventClass == RecorderEventClass.WORKSPACE && @event.RecorderEventProperty == RecorderEventProperty.PRECISIONDATA || @event.RecorderEventProperty == RecorderEventProperty.VIEWDATA)
                         {
                             PrecisionFrameData frameData = ((UpdatePrecisionFrameDataEvent)@event).Data;
                             byte[] bytes = Convert.FromBase64String(frameData.Pixels);
                             PrecisionImages[evnt.ObjectID].LoadImage(bytes);
                             UpdateCamera(frameData);
                         }
-                        else if (@event.RecorderEventProperty == RecorderEventProperty.Visible)
+                        else if (@event.RecorderEventProperty == RecorderEventProperty.VISIBLE)
                         {
                             bool isVisible = ((UpdateBoolEvent)@event).Data;
                             // Visibility of the precision image doubles as the precision-mode
@@ -193,19 +192,19 @@ namespace Scope.RemoteAR.SessionPlayback
         {
             switch (typeString)
             {
-                case RecorderEventClass.Arrow:
+                case RecorderEventClass.ARROW:
                     return PlayBackAnnotationType.Arrow;
 
-                case RecorderEventClass.Highlight:
+                case RecorderEventClass.HIGHLIGHT:
                     return PlayBackAnnotationType.Highlight;
 
-                case RecorderEventClass.Cursor:
+                case RecorderEventClass.CURSOR:
                     return PlayBackAnnotationType.Cursor;
 
-                case RecorderEventClass.SpeechBubble:
+                case RecorderEventClass.SPEECHBUBBLE:
                     return PlayBackAnnotationType.SpeechBubble;
 
-                case RecorderEventClass.Line:
+                case RecorderEventClass.LINE:
                     return PlayBackAnnotationType.Line;
 
                 default:

@@ -1,4 +1,3 @@
-using SessionPersistence;
 
 namespace Scope.RemoteAR.SessionPlayback
 {

@@ -37,7 +37,7 @@ namespace Scope.RemoteAR.SessionPlayback
             // check below only catches a null event.
             UpdateRecorderEvent updateEvent = (UpdateRecorderEvent)evnt;
 
-            if (updateEvent != null && updateEvent.RecorderEventProperty == RecorderEventProperty.Visible)
+            if (updateEvent != null && updateEvent.RecorderEventProperty == RecorderEventProperty.VISIBLE)
             {
                 IsVisible = ((UpdateBoolEvent)updateEvent).Data;
                 SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(IsVisible)));

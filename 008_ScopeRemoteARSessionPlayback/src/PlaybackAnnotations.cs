@@ -104,16 +104,16 @@ namespace Scope.RemoteAR.SessionPlayback
             }
             switch (updateEvent.RecorderEventProperty)
             {
-                case RecorderEventProperty.LocalPosition:
+                case RecorderEventProperty.LOCALPOSITION:
                     LocalPosition = ((UpdateVector3Event)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(LocalPosition)));
                     break;
 
-                case RecorderEventProperty.Color:
+                case RecorderEventProperty.COLOR:
                     SetColor(((UpdateColorEvent)updateEvent).Data);
                     break;
 
-                case RecorderEventProperty.LocalScale:
+                case RecorderEventProperty.LOCALSCALE:
                     LocalScale = ((UpdateVector3Event)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(LocalScale)));
                     break;
@@ -160,11 +160,11 @@ namespace Scope.RemoteAR.SessionPlayback
             }
             switch (updateEvent.RecorderEventProperty)
             {
-                case RecorderEventProperty.Color:
+                case RecorderEventProperty.COLOR:
                     Color = ((UpdateColorEvent)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(Color)));
                     break;
-                case RecorderEventProperty.World:
+                case RecorderEventProperty.WORLDPOSITION:
                     // Uses the local wall clock, not recording time; the time argument is ignored
                     // anyway.
                     SetCurrentPosition(((UpdateVector3Event)updateEvent).Data, DateTime.Now);
@@ -209,16 +209,16 @@ namespace Scope.RemoteAR.SessionPlayback
             }
             switch (updateEvent.RecorderEventProperty)
             {
-                case RecorderEventProperty.LocalPosition:
+                case RecorderEventProperty.LOCALPOSITION:
                     LocalPosition = ((UpdateVector3Event)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(LocalPosition)));
                     break;
 
-                case RecorderEventProperty.Color:
+                case RecorderEventProperty.COLOR:
                     SetColor(((UpdateColorEvent)updateEvent).Data);
                     break;
 
-                case RecorderEventProperty.SizeMax:
+                case RecorderEventProperty.MAXSIZE:
                     MaxSize = ((UpdateFloatEvent)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(MaxSize)));
                     break;
@@ -256,7 +256,7 @@ namespace Scope.RemoteAR.SessionPlayback
             }
             switch (updateEvent.RecorderEventProperty)
             {
-                case RecorderEventProperty.Points:
+                case RecorderEventProperty.POINTS:
                     var points = ((UpdateVector3ArrayEvent)updateEvent).Data;
                     // A null array is normalised to empty, keeping Points non-null.
                     if (points == null)
@@ -267,12 +267,12 @@ namespace Scope.RemoteAR.SessionPlayback
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(Points)));
                     break;
 
-                case RecorderEventProperty.Color:
+                case RecorderEventProperty.COLOR:
                     Color = ((UpdateColorEvent)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(Color)));
                     break;
 
-                case RecorderEventProperty.Width:
+                case RecorderEventProperty.DRAWTHICKNESS:
                     Width = ((UpdateFloatEvent)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(Width)));
                     break;
@@ -311,26 +311,26 @@ namespace Scope.RemoteAR.SessionPlayback
             }
             switch (updateEvent.RecorderEventProperty)
             {
-                case RecorderEventProperty.Color:
+                case RecorderEventProperty.COLOR:
                     Color = ((UpdateColorEvent)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(Color)));
                     break;
 
-                case RecorderEventProperty.LocalPosition:
+                case RecorderEventProperty.LOCALPOSITION:
                     LocalPosition = ((UpdateVector3Event)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(LocalPosition)));
                     break;
 
-                case RecorderEventProperty.SpeechBubbleText:
+                case RecorderEventProperty.TEXT:
                     Text = ((UpdateStringEvent)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(Text)));
                     break;
-                case RecorderEventProperty.SpeechBubbleUserName:
+                case RecorderEventProperty.USERNAME:
                     Username = ((UpdateStringEvent)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(Username)));
                     break;
 
-                case RecorderEventProperty.SpeechBubbleMinimized:
+                case RecorderEventProperty.MINIMIZED:
                     Minimized = ((UpdateBoolEvent)updateEvent).Data;
                     SafeNotifyPropertyChanged(new PropertyChangedEventArgs(nameof(Minimized)));
                     break;

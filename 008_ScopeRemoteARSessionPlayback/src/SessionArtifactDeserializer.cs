@@ -83,11 +83,11 @@ namespace Scope.RemoteAR.SessionPlayback
 
             switch ((RecorderEventType)jObject["Type"].Value<int>())
             {
-                case RecorderEventType.Create:
+                case RecorderEventType.CREATE:
                     return new CreateRecorderEvent();
-                case RecorderEventType.Delete:
+                case RecorderEventType.DELETE:
                     return new DeleteRecorderEvent();
-                case RecorderEventType.Update:
+                case RecorderEventType.UPDATE:
                     // The concrete update subtype depends on RecorderEventProperty, so that field
                     // is required for update events.
                     return UpdateEventFactory.Create((RecorderEventProperty)jObject["RecorderEventProperty"].Value<int>());

@@ -1,11 +1,9 @@
 using Scope.Core;
-using Scope.VideoPlayback;
 using System;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
-using static Scope.RemoteAR.Configurator;
 
 namespace Scope.RemoteAR.SessionPlayback
 {

@@ -96,7 +96,7 @@ namespace Scope.BundleLoader
             {
                 // Unwraps AggregateException to the first inner exception that is not an
                 // aggregate, so task failures show their real cause.
-                if (value.TryGetInnerException(e => !(e is AggregateException), out var innerException))
+                if (value.TryGetInnerException<Exception>(e => !(e is AggregateException), out var innerException))
                 {
                     exception = innerException;
                     return;

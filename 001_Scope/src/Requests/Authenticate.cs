@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Scope.Core;
 using Scope.WebModels;
-using Scope.WebModels.Login;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 using Scope.Requests;

@@ -3,9 +3,9 @@ using System.Threading.Tasks;
 using Scope.Core;
 using System;
 using Newtonsoft.Json.Linq;
-using Scope.WebModels.Scenario;
+using static Scope.WebModels.Scenario;
 using System.Linq;
-using static Scope.Core.URLFormatHelpers;
+using static Scope.Requests.URLFormatHelpers;
 using static Scope.Endpoints;
 
 namespace Scope.Requests

@@ -24,7 +24,7 @@ namespace Scope.Core
 	{
 		Unresolved,
 		NoQuiz,
-		KnowledgeCheck,
+		Ungraded,
 		Graded,
 	}
 

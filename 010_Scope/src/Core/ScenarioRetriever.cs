@@ -97,7 +97,7 @@ namespace Scope.Core
 			{
 				foreach (var scenario in offlineScenarios)
 				{
-					allScenarios.Add((scenario, ScenarioLoadType.Offline));
+					allScenarios.Add((scenario, ScenarioLoadType.Local));
 				}
 			}
 
@@ -106,7 +106,7 @@ namespace Scope.Core
 			{
 				foreach (var scenario in gltfBundles)
 				{
-					allScenarios.Add((scenario, ScenarioLoadType.GLTFBundle));
+					allScenarios.Add((scenario, ScenarioLoadType.LocalglTFOnly));
 				}
 			}
 

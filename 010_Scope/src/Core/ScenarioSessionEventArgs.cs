@@ -106,7 +106,7 @@ namespace Scope.Core
 		{
 			ShouldOpen = shouldOpen;
 			BlockedNavigation = false;
-			BlockingPriority = ChecklistItemPriority.Optional;
+			BlockingPriority = ChecklistItemPriority.Passive;
 		}
 	}
 

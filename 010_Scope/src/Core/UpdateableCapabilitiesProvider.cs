@@ -31,7 +31,7 @@ namespace Scope.Core
             IsSupportedCalculation getPersistentAnnotationsCapability,
             IsSupportedCalculation getDocumentViewerCapability,
             IsSupportedCalculation getCameraSwapCapability
-            ) : base(initWithDefault: true)
+            ) : base()
         {
 
             this.deviceARPlatform = deviceARPlatform;
@@ -79,12 +79,12 @@ namespace Scope.Core
         private Capabilities CalculateCurrentCapabilities(ICallSession callSession)
         {
             var capabilities = new Capabilities(
-                annotationIsSupported: AnnotationCapabilityProvider(deviceARPlatform, deviceCapabilities, callSession),
-                speechBubbleIsSuppported: SpeechBubbleCapabilityProvider(deviceARPlatform, deviceCapabilities, callSession),
-                precisionModeIsSupported: PrecisionModeCapabilityProvider(deviceARPlatform, deviceCapabilities, callSession),
-                persistentAnnotationsSupported: PersistentAnnotationsCapability(deviceARPlatform, deviceCapabilities, callSession),
-                documentViewIsSuppported: DocumentViewerCapability(deviceARPlatform, deviceCapabilities, callSession),
-                contactCameraSwapIsSupported: CameraSwapCapabilityProvider(deviceARPlatform, deviceCapabilities, callSession)
+                supportsAnnotation: AnnotationCapabilityProvider(deviceARPlatform, deviceCapabilities, callSession),
+                supportsSpeechBubbles: SpeechBubbleCapabilityProvider(deviceARPlatform, deviceCapabilities, callSession),
+                supportsPrecisionMode: PrecisionModeCapabilityProvider(deviceARPlatform, deviceCapabilities, callSession),
+                supportsPersistentAnnotations: PersistentAnnotationsCapability(deviceARPlatform, deviceCapabilities, callSession),
+                supportsDocumentViewer: DocumentViewerCapability(deviceARPlatform, deviceCapabilities, callSession),
+                supportsCameraSwap: CameraSwapCapabilityProvider(deviceARPlatform, deviceCapabilities, callSession)
             );
             return capabilities;
         }

@@ -1,6 +1,5 @@
 using System;
 using Scope.Core.NetworkServices;
-using Scope.Endpoints;
 using Scope.WebModels;
 
 namespace Scope.Core

@@ -1,4 +1,3 @@
-using Scope.Core.Analytics.Web;
 
 namespace Scope.RemoteAR
 {

@@ -25,8 +25,8 @@ namespace Scope.WebModels
         /// Test grouped values with a bitwise AND, not equality, since a single license matches
         /// just one bit of the group.
         /// </summary>
-        WorkLink_ApplicationLicense = Worklink_Viewer | Worklink_Author | RemoteAR_Public,
-        RemoteAR_ApplicationLicense = RemoteAR_Guest | RemoteAR_Tech | RemoteAR_TechPlus | RemoteAR_Expert,
+        WorkLink = Worklink_Viewer | Worklink_Author | RemoteAR_Public,
+        RemoteAR = RemoteAR_Guest | RemoteAR_Tech | RemoteAR_TechPlus | RemoteAR_Expert,
         /// <summary>
         /// Analyst licenses of both products count for the web portal.
         /// </summary>

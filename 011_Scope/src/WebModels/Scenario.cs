@@ -221,7 +221,7 @@ namespace Scope.WebModels
                 // A missing session_type defaults to DEFAULT instead of throwing.
                 if (json["session_type"] == null)
                 {
-                    SessionType = SessionTypes.DEFAULT;
+                    SessionType = SessionTypes.Persistent;
                     return;
                 }
 

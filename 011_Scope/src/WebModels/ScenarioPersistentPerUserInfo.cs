@@ -14,7 +14,7 @@ namespace Scope.WebModels {
         /// it affects every user of it.
         /// </summary>
         public static readonly ScenarioPersistentPerUserInfo NO_SESSION = new ScenarioPersistentPerUserInfo {
-            State = PersistentPerUserState.SESSION_STATUS_NEVER_STARTED,
+            State = PersistentPerUserState.NoSession,
         };
     }
 }

@@ -21,7 +21,7 @@ namespace Scope.WebModels {
         /// Active and Inactive are set locally, not from event data, so a quiz in either state
         /// still awaits resolution.
         /// </summary>
-        private static readonly QuizState[] UNRESOLVED_STATES = new[]{ QuizState.Active, QuizState.Inactive };
+        private static readonly QuizState[] UNRESOLVED_STATES = new[]{ QuizState.Active, QuizState.Unresolved };
 
         private QuizState state;
 
@@ -146,15 +146,15 @@ namespace Scope.WebModels {
                 case QuizType.NoQuiz:
                     break;
                 case QuizType.Ungraded:
-                    State = isFinished ? QuizState.CompletedUngraded : QuizState.InProgress;
+                    State = isFinished ? QuizState.Complete : QuizState.InProgress;
                     break;
                 case QuizType.Graded:
                     if (!isFinished) {
                         State = QuizState.InProgress;
                     } else if(data.Passed) {
-                        State = QuizState.CompletedPassed;
+                        State = QuizState.Passed;
                     } else {
-                        State = QuizState.CompletedFailed;
+                        State = QuizState.Failed;
                     }
                     break;
                 }
@@ -175,7 +175,7 @@ namespace Scope.WebModels {
 
         public void SetInactive() {
             ResumableSessionGuid = null;
-            State = QuizState.Inactive;
+            State = QuizState.Unresolved;
         }
     }
 }

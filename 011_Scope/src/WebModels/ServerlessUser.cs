@@ -1,5 +1,4 @@
 using Scope.Core;
-using Scope.Common;
 
 namespace Scope.WebModels
 {

@@ -2,6 +2,7 @@ using System.Collections;
 
 namespace Scope.SessionFrameRenderer
 {
+    using Scope.Core;
     using Scope.Core.Logging;
     using Scope.RemoteAR.SessionPlayback;
     using System;

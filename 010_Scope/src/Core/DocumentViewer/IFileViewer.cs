@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Scope.RemoteAR.DocumentViewer;
 
 namespace Scope.Core.DocumentViewer
 {

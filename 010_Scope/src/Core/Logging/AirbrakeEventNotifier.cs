@@ -126,7 +126,7 @@ namespace Scope.Core.Logging
 
     private bool EndpointIsOnPrem()
     {
-      if (Endpoints.MODE != Endpoints.APIMode.Custom)
+      if (Endpoints.MODE != Endpoints.APIMode.CUSTOM_API_URL)
       {
         return false;
       }

@@ -4,7 +4,6 @@ using UdpKit.Token;
 using UdpKit.Interfaces;
 using Scope.Core;
 using Scope.Core.ARPlatform;
-using Scope.RemoteAR.Version;
 using Scope.WebModels;
 using UnityEngine;
 
@@ -31,7 +30,7 @@ namespace Scope.Core.NetworkServices
         public Location ContactStartLocation { get; private set; }
         public float ClientAltitude;
         public Guid CallSessionGUID { get; private set; }
-        public Scope.RemoteAR.Version.Version ClientVersion;
+        public Scope.RemoteAR.Version ClientVersion;
         public CallDirection Direction { get; private set; }
         public CallSessionChange Change { get; set; }
         public bool ContactSupportsCameraSwap { get; private set; }
@@ -95,7 +94,7 @@ namespace Scope.Core.NetworkServices
             ClientAltitude = evnt.Altitude;
             ContactARPlatform = (PlatformType)evnt.ARPlatform;
             ClientRuntimePlatform = (RuntimePlatform)evnt.Platform;
-            ClientVersion = new Scope.RemoteAR.Version.Version(evnt.Version);
+            ClientVersion = new Scope.RemoteAR.Version(evnt.Version);
             ContactSupportsCameraSwap = evnt.SupportsCameraSwap;
         }
 

@@ -57,7 +57,7 @@ namespace Scope.RemoteAR.Services
 
             // Without a logged-in user the settings are fresh defaults and are never read from
             // storage.
-            if (authService.LoginStatus == LoginStatus.NotLoggedIn || authService.User == null)
+            if (authService.LoginStatus == LoginStatus.None || authService.User == null)
             {
                 settings = new UserSettings();
             }

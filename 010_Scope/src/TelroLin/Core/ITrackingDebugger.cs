@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Scope.RemoteAR.Tracking;
 
 namespace TelroLin.Core
 {

@@ -24,7 +24,7 @@ namespace Scope.RemoteAR.SessionPlayback
             {
                 get
                 {
-                    return AnnotationToolType.None;
+                    return AnnotationToolType.HAND;
                 }
             }
 

@@ -9,6 +9,18 @@ namespace Scope.RemoteAR.UI.Annotation
     {
         protected readonly T annotation;
 
+        protected AnnotationViewModel(T annotation)
+        {
+            this.annotation = annotation;
+            annotation.PropertyChanged += OnPropertyChanged;
+        }
+
+        public override void Dispose()
+        {
+            annotation.PropertyChanged -= OnPropertyChanged;
+            base.Dispose();
+        }
+
         public IAnnotation Annotation
         {
             get { return annotation; }

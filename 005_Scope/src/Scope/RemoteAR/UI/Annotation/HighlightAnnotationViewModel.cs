@@ -3,7 +3,6 @@ using Foundation.Databinding;
 using UnityEngine;
 using UnityEngine.Networking;
 using Scope.Core;
-using Scope.RemoteAR.Networking.Entity;
 using Scope.RemoteAR.UI;
 using Scope.RemoteAR.UI.Annotation;
 

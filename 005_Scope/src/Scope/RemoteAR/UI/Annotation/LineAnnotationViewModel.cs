@@ -4,7 +4,6 @@ using System.ComponentModel;
 using UnityEngine;
 using UnityEngine.Networking;
 using Scope.Core;
-using Scope.RemoteAR.Networking.Entity;
 using Scope.RemoteAR.UI;
 using Scope.RemoteAR.UI.Annotation;
 
