@@ -85,6 +85,52 @@ namespace Scope.Tests
             Assert.Equal("cursor|highlight|bubble hello|precision off", frames[3]);
         }
 
+        [Theory]
+        [InlineData(Colour, typeof(UpdateColorEvent))]
+        [InlineData(Visible, typeof(UpdateBoolEvent))]
+        [InlineData(LocalPosition, typeof(UpdateVector3Event))]
+        [InlineData(MaxSize, typeof(UpdateFloatEvent))]
+        [InlineData(Points, typeof(UpdateVector3ArrayEvent))]
+        [InlineData(Text, typeof(UpdateStringEvent))]
+        [InlineData(PrecisionData, typeof(UpdatePrecisionFrameDataEvent))]
+        public void ReadsEachEventKind(int property, Type eventType)
+        {
+            var data = property == Colour ? SessionFile.Colour(1, 0, 0) : property == Visible ? true
+                : property == LocalPosition ? Vector(1, 2, 3) : property == MaxSize ? 2f
+                : property == Points ? new JArray(Vector(1, 2, 3)) : property == Text ? "hi"
+                : (JToken)new JObject { ["Pixels"] = PixelPng };
+            var line = File.ReadAllLines(new SessionFile().Frame(5, Create(1, Arrow), Update(1, Arrow, property, data), Delete(1, Arrow)).Write(folder))[1];
+
+            var events = new SessionArtifactDeserializer().DeserializeFrameRecord(line).Events.ToList();
+
+            Assert.IsType<CreateRecorderEvent>(events[0]);
+            Assert.IsType(eventType, events[1]);
+            Assert.Equal((RecorderEventProperty)property, ((UpdateRecorderEvent)events[1]).RecorderEventProperty);
+            Assert.Equal(RecorderEventClass.ARROW, events[1].EventClass);
+            Assert.IsType<DeleteRecorderEvent>(events[2]);
+        }
+
+        [Fact]
+        public void PlayerConsumesTheFramesDueAtAGivenTime()
+        {
+            var recording = new SessionDataRecording(File.OpenRead(new SessionFile()
+                .Frame(1000, Create(1, Arrow)).Frame(1100, Update(1, Arrow, Visible, true)).Frame(1300, Delete(1, Arrow)).Write(folder)),
+                new SessionArtifactDeserializer());
+            var player = new AnnotationPlayer(new PlaybackAnnotationFactory());
+            var log = new List<string>();
+            player.ArrowAnnotationAdded += (s, e) => log.Add("added");
+            player.AfterAnnotationDeleted += (s, e) => log.Add("deleted");
+            player.SetPlaybackDataSource(recording);
+
+            // The first two frames are due at once: a frame is consumed one frame-gap early.
+            Assert.True(player.Update(0));
+            Assert.Equal(new[] { "added" }, log);
+            Assert.True(player.Update(0.29f));
+            Assert.Single(log);
+            Assert.False(player.Update(0.31f));
+            Assert.Equal(new[] { "added", "deleted" }, log);
+        }
+
         static string Describe()
         {
             var parts = new List<string>();
