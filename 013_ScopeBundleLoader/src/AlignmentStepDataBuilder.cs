@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Scope.VirtualAgent.Utilities.Extensions;
 using UnityEngine;
 
 namespace Scope.BundleLoader

@@ -33,9 +33,9 @@ namespace Scope.BundleLoader
 
             var components = transform.gameObject.AddComponent<Billboard>();
             components.BillboardOptions = options;
-            components.Space = Billboard.ContentSpace.Child;
+            components.Space = Billboard.ContentSpace.Create2;
 
-            ScopeAsset.FindOrCreate<Create2ScopeAsset>(transform.gameObject);
+            ScopeAsset.FindOrCreate<Create2ScopeAsset>(transform.gameObject, true, false, true);
 
             return components;
         }

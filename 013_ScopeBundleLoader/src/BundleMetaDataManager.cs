@@ -56,7 +56,7 @@ namespace Scope.BundleLoader
                 var lines = text.Split('\n');
                 // A first line that is not a version throws here and is caught by Read, which then
                 // returns null.
-                if (new Version(lines[0]) < new Version(1, 6, 0))
+                if (new Version(lines[0]) < new Version("1.6.0"))
                 {
                     // This is the individual line-by-line approach for old system versions
                     strategy = new BundleMetadataReadStrategy_pre_1_6_0();

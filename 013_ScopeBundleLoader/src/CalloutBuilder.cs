@@ -56,7 +56,7 @@ namespace Scope.BundleLoader
 				Billboard = true,
 				Scale = data.Scale,
 				Offset = data.Offset.ToUnityVector3ConvertHandedness(),
-				CalloutPanelDirection = CalloutPanelDirection.Auto,
+				CalloutPanelDirection = CalloutPanelDirection.Right,
 				LineEndpointOffset = Vector3.zero,
 
 				TitleTemplate = titleTemplate,
@@ -69,7 +69,7 @@ namespace Scope.BundleLoader
 				DescriptionBackgroundColor = data.DescriptionBackgroundColor.ToUnityColor().gamma,
 				LineColor = data.LineColor != null ? data.LineColor.Value.ToUnityColor() : data.DescriptionBackgroundColor.ToUnityColorWithoutAlpha(),
 				ShowBullets = false,
-				ScaleType = data.WorldScale != null ? CalloutPanelScaleType.WorldScale : CalloutPanelScaleType.Scalable,
+				ScaleType = data.WorldScale != null ? CalloutPanelScaleType.ExactWorldScale : CalloutPanelScaleType.RelativeEstimate,
 				WorldScaleInMeters = data.WorldScale == null ? Vector2.zero : data.WorldScale.Value.ToUnityVector2(),
 
 				TitleFont = calloutFont,

@@ -1,7 +1,6 @@
 using GLTF.Schema;
 using Newtonsoft.Json.Linq;
 using Scope.BundleLoader.Components;
-using Scope.CoreServices.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;

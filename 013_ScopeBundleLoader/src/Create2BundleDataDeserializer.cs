@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GLTF.Schema;
 using Newtonsoft.Json.Linq;
-using Scope.BundleLoader.Checklist;
-using TimeLine;
 
 namespace Scope.BundleLoader
 {
@@ -172,7 +170,7 @@ namespace Scope.BundleLoader
       {
         bundleData.TimeLineData = timeLineDataDeserializer.Deserialize(timelineToken);
       }
-      catch (ObsoleteTimelineDataException)
+      catch (TimeLine.ObsoleteTimelineDataException)
       {
         sequenceDataUnsupported = true;
       }
@@ -230,7 +228,7 @@ namespace Scope.BundleLoader
       {
         for (int i = 0; i < root.Cameras.Count; i++)
         {
-          Camera camera = root.Cameras[i];
+          GLTFCamera camera = root.Cameras[i];
           JToken cameraExtraToken = (camera as GLTFProperty).Extras;
 
           if (cameraExtraToken != null)

@@ -1,4 +1,3 @@
-using Scope.BundleLoader.DeserializerServices;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -59,13 +59,13 @@ namespace Scope.BundleLoader
 
                 var checklistItem = new ChecklistItemWithPriority
                 {
-                    ValueType = item.Type,
+                    ValueType = (ChecklistItemType)item.Type,
                     Description = item.Description,
                     Weight = item.Weight,
                     Options = options.ToArray(),
                     IsQuizOptionCorrect = isOptionCorrect.ToArray(),
                     ID = itemId++,
-                    Priority = GetPriorityForItem(checklistData, item),
+                    Priority = (ChecklistItemPriority)GetPriorityForItem(checklistData, item),
                     AnswerNodeIndices = optionNodes.ToArray(),
                     AnswerLabels = answerLabels.ToArray(),
                     ShowCallouts = item.ShowCallouts,
@@ -79,7 +79,7 @@ namespace Scope.BundleLoader
                 step.AddChecklistItem(checklistItem);
                 // These checklist-level fields are rewritten for every item, so attempts and
                 // unlimited attempts end up taken from the last item in the list.
-                step.Checklist.Type = checklistData.Type;
+                step.Checklist.Type = (ChecklistType)checklistData.Type;
                 step.Checklist.RevealAnswers = checklistData.RevealAnswers;
                 step.Checklist.KnowledgeCheck = checklistData.KnowledgeCheck;
                 step.Checklist.AttemptsRemaining = item.Attempts;

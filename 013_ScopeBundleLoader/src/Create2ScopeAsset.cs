@@ -61,8 +61,8 @@ namespace Scope.BundleLoader
             var asset = gameObject.AddComponent<Create2ScopeAsset>();
 
             // Enable-able by create2 only, not detached. But device can override as for visibility.
-            asset.StandaloneVisibility = Visibility.Create2Only;
-            asset.DeviceVisibility = Visibility.Create2Only;
+            asset.StandaloneVisibility = Visibility.Solid;
+            asset.DeviceVisibility = Visibility.Solid;
             // Children keep their own Create2Only visibility instead of inheriting the parent's.
             asset.OverrideParentVisibility = false;
         }

@@ -1,7 +1,6 @@
 using System;
 using GLTF;
 using GLTF.Schema;
-using Utils;
 
 namespace Scope.BundleLoader
 {

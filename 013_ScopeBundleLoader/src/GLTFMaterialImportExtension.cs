@@ -1,7 +1,6 @@
 using GLTF.Schema;
 using Newtonsoft.Json.Linq;
 using Scope.Core;
-using Scope.Core.GltfAuthoring;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Scope.Trackers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

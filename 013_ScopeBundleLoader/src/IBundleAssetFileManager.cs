@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Scope.Core;
-using Scope.Core.Models;
-using Utils;
 
 namespace Scope.BundleLoader
 {

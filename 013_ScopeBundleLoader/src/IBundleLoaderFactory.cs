@@ -1,4 +1,3 @@
-using Scope.Core.Models;
 using UnityEngine.Networking;
 
 namespace Scope.BundleLoader

@@ -1,5 +1,4 @@
 using Scope.Core;
-using Scope.Trackers;
 
 namespace Scope.BundleLoader
 {

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 
-using Scope.Core.Models;
 
 namespace Scope.BundleLoader
 {

@@ -1,4 +1,3 @@
-using Scope.Core.Models;
 using System;
 
 namespace Scope.BundleLoader

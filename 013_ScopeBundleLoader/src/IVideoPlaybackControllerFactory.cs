@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ScopeSDK;
 
 namespace Scope.BundleLoader
 {

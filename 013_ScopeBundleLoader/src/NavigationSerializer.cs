@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 namespace Scope.BundleLoader
 {
+    using Selectable = UnityEngine.UI.Selectable;
     public static class NavigationSerializer
     {
         private const int NODE_INDEX_NONE = -1;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using Scope.Core.GltfAuthoring;
 using UnityEngine;
 
 namespace Scope.BundleLoader

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityGLTF;
-using ARTracker = GLTFSerialization.MSFT_create2.ARTracker;
 
 namespace Scope.BundleLoader
 {

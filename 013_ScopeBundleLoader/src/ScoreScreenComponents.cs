@@ -1,4 +1,3 @@
-using CreateARTracker.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using GLTFSerialization.MSFT_create2;
 
 /// <summary>
 /// Extensions for SerializableModality
@@ -16,15 +15,15 @@ namespace Scope.BundleLoader
         /// <exception cref="NotImplementedException">Provided an unsupported SerializableModality</exception>
         public static Modality ToModality(this SerializableModality modality)
         {
-            // Only Device and Environment are mapped. Any other value throws. Because
+            // Only Device and Standalone are mapped. Any other value throws. Because
             // ApplyCommonProperties calls this, an unsupported modality makes building that
             // trackable fail.
             switch (modality)
             {
                 case SerializableModality.Device:
                     return Modality.Device;
-                case SerializableModality.Environment:
-                    return Modality.Environment;
+                case SerializableModality.Standalone:
+                    return Modality.Standalone;
                 default:
                     throw new NotImplementedException($"Serializable modality {modality} is not supported");
             }

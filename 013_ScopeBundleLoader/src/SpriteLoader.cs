@@ -32,7 +32,7 @@ namespace Scope.BundleLoader
 
 			// Returns null when no texture loads, and nothing is cached, so a later call will try
 			// again.
-			var texture = await textureLoader.LoadTextureAsync(id, convertSRGBColor: true);
+			var texture = await textureLoader.LoadTextureAsync(id, nonReadable: false);
 
 			if (texture == null) return null;
 

@@ -38,7 +38,7 @@ namespace Scope.BundleLoader
                             var value = new StepConditionalData();
                             value.MonitoredVariable = variable[StepConditionalData.MONITORED_VAR_KEY].ToObject<string>();
                             value.ConditionExpression = variable[StepConditionalData.CONDITION_EXPRESSION_KEY].ToObject<string>();
-                            value.Triggers = triggerDataDeserializer.Deserialize(variable[StepConditionalData.TRIGGERS_KEY]);
+                            value.Triggers = triggerDataDeserializer.Deserialize(variable[StepConditionalData.TRIGGERS_KEY], -1);
 
                             conditionalList.Add(value);
                         }

@@ -95,7 +95,7 @@ namespace Scope.BundleLoader
 		/// <param name="key"></param>
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
-		public static T ParseValue<T>(JObject componentData, string key, T defaultValue) where T : struct
+		public static T ParseValue<T>(this JObject componentData, string key, T defaultValue) where T : struct
         {
 			T? lookup = null;
 			try
@@ -119,7 +119,7 @@ namespace Scope.BundleLoader
 		/// <param name="key"></param>
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
-		public static T ParseClass<T>(JObject componentData, string key, T defaultValue) where T : class
+		public static T ParseClass<T>(this JObject componentData, string key, T defaultValue = null) where T : class
 		{
 			T lookup = default(T);
 			try
@@ -139,7 +139,7 @@ namespace Scope.BundleLoader
 		/// </summary>
 		/// <param name="componentData"></param>
 		/// <param name="key"></param>
-		public static Guid ParseGuid(JObject componentData, string key)
+		public static Guid ParseGuid(this JObject componentData, string key)
         {
 			var lookup = ParseClass(componentData, key, string.Empty);
 			if (lookup == "none")
@@ -160,7 +160,7 @@ namespace Scope.BundleLoader
 		/// are formatted with some id. 
 		/// </summary>
 		/// <param name="componentData"></param>
-		public static IEnumerable<int> CollectUniqueIds(JObject componentData)
+		public static IEnumerable<int> CollectUniqueIds(this JObject componentData)
 		{
 			return componentData.Properties()
 				.Select(property => ParseId(property.Name))

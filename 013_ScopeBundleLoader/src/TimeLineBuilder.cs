@@ -48,12 +48,12 @@ namespace Scope.BundleLoader
                 // The step's duration is taken from the timeline's loop time, overwriting any
                 // earlier value.
                 step.Duration = timeline.LoopTime;
-                var group = global::Scope.VE.Scenario.Group.Create();
-                group.Standalone = ShowMode.Always;
-                group.Device = ShowMode.Always;
+                var group = Group.Create();
+                group.Standalone = ShowMode.Default;
+                group.Device = ShowMode.Default;
                 step.AddGroup(group);
                 
-                var channelLookup = new Dictionary<int, global::Scope.VE.Scenario.Channel>();
+                var channelLookup = new Dictionary<int, Channel>();
                 
                 // Fragments are processed in start-time order, so each node's animation list and
                 // channel end up ordered by start time.
@@ -82,7 +82,7 @@ namespace Scope.BundleLoader
                             // of its animations in the same channel.
                             if (!channelLookup.TryGetValue(nodeId, out var channel))
                             {
-                                channel = new global::Scope.VE.Scenario.Channel()
+                                channel = new Channel()
                                 {
                                     gameObject = grandparent.gameObject
                                 };
@@ -130,8 +130,8 @@ namespace Scope.BundleLoader
                 scopeAsset = node.AddComponent<Create2ScopeAsset>();
                 // A newly created asset starts visible on both device and standalone and follows
                 // its parent's visibility.
-                scopeAsset.DeviceVisibility = global::Scope.VE.Scenario.Visibility.Visible;
-                scopeAsset.StandaloneVisibility = global::Scope.VE.Scenario.Visibility.Visible;
+                scopeAsset.DeviceVisibility = Visibility.Solid;
+                scopeAsset.StandaloneVisibility = Visibility.Solid;
                 scopeAsset.OverrideParentVisibility = false;
                 scopeAsset.AddDefaultAssetToRenderableChildren();
             }

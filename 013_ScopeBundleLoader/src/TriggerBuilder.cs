@@ -2,9 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Scope.Core;
 using UnityEngine;
-using Scope.VE.Scenario;
-using Scope.VE.Scenario.Triggers;
-using Channel = Scope.VE.Scenario.Channel;
 
 namespace Scope.BundleLoader
 {
@@ -82,7 +79,7 @@ namespace Scope.BundleLoader
                 customMaterial = await context.GetMaterialForIndexAsync(triggerData.CustomMaterial.Value);
             }
 
-            var scopeAsset = ScopeAsset.FindOrCreate<Create2ScopeAsset>(targetTransform.gameObject);
+            var scopeAsset = ScopeAsset.FindOrCreate<Create2ScopeAsset>(targetTransform.gameObject, true, false, true);
             
             var trigger = new VisibilityToggleTrigger(visibilityManager, triggerData.TargetObjectVisibility, customMaterial, scopeAsset);
             return trigger;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Scope.VE.Scenario;
 
 namespace Scope.BundleLoader
 {

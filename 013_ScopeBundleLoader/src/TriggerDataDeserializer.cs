@@ -45,7 +45,7 @@ namespace Scope.BundleLoader
             if (token["type"].ToObject<TriggerType>() == TriggerType.ProjectLink)
             {
                 //in this case we want to ignore the trigger if it has external data and it's ids aren't populated
-                if (token["projectLinkMode"].ToObject<ProjectLinkMode>() == ProjectLinkMode.External)
+                if (token["projectLinkMode"].ToObject<ProjectLinkMode>() == ProjectLinkMode.Online)
                 {
                     var scenarioIdExists = !string.IsNullOrEmpty(token["scenarioId"].Value<string>());
                     var scenarioNameExists = !string.IsNullOrEmpty(token["scenarioName"].Value<string>());

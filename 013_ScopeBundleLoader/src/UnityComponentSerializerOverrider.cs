@@ -23,7 +23,7 @@ namespace Scope.BundleLoader
         public void Override(IWorkLinkDeserializer worklinkDeserializer, IUnitySceneSerializer unitySceneSerializer)
         {
             var component = serializerFactory(worklinkDeserializer, unitySceneSerializer);
-            unitySceneSerializer.OverrideSerializer(component);
+            unitySceneSerializer.OverrideSerializer<T>(component);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Scope.BundleLoader
 
             // The material override is cleared only under the same condition that sets it, so
             // other overrides are left alone.
-            if (TargetVisibility == Visibility.Replace && CustomMaterial != null)
+            if (TargetVisibility == Visibility.Custom && CustomMaterial != null)
             {
                 visibilityManager.ClearCustomMaterialOverride(ScopeAsset, true);
             }
@@ -56,7 +56,7 @@ namespace Scope.BundleLoader
 
             // A custom material is applied only for Replace visibility and only when one is
             // assigned.
-            if (TargetVisibility == Visibility.Replace && CustomMaterial != null)
+            if (TargetVisibility == Visibility.Custom && CustomMaterial != null)
             {
                 visibilityManager.OverrideCustomMaterial(ScopeAsset, CustomMaterial, VisibilityOverrideSource.Animation, true);
             }

@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using UnityEngine;
-using GLTFScripts.Scripts.Utils;
 using Scope.Publishing;
 
 namespace Scope.BundleLoader
@@ -390,13 +389,13 @@ namespace Scope.BundleLoader
                                         }
                                         else if (allDataMembersAttr != null)
                                         {
-                                            if(allDataMembersAttr.PropertiesAccessLevel == SerializationAccessLevel.ALL)
+                                            if(allDataMembersAttr.PropertiesAccessLevel == SerializationAccessLevel.All)
                                             {
                                                 return true;
                                             }
                                             // This mode takes a property only when both its getter
                                             // and setter are public.
-                                            if (allDataMembersAttr.PropertiesAccessLevel == SerializationAccessLevel.PUBLIC_GETTER_SETTER)
+                                            if (allDataMembersAttr.PropertiesAccessLevel == SerializationAccessLevel.PublicOnly)
                                             {
                                                 var setMethod = x.GetSetMethod();
                                                 var getMethod = x.GetGetMethod();
@@ -437,11 +436,11 @@ namespace Scope.BundleLoader
                                         }
                                         else if (allDataMembersAttr != null)
                                         {
-                                            if (allDataMembersAttr.FieldsAccessLevel == SerializationAccessLevel.ALL)
+                                            if (allDataMembersAttr.FieldsAccessLevel == SerializationAccessLevel.All)
                                             {
                                                 return true;
                                             }
-                                            if (allDataMembersAttr.FieldsAccessLevel == SerializationAccessLevel.PUBLIC_GETTER_SETTER &&
+                                            if (allDataMembersAttr.FieldsAccessLevel == SerializationAccessLevel.PublicOnly &&
                                                 x.IsPublic)
                                             {
                                                 return true;

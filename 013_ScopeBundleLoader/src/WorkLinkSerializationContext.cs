@@ -83,7 +83,7 @@ namespace Scope.BundleLoader
                     // written as its public component fields and not as derived properties.
                     effectiveSerializeAllAttribute = new WorkLinkPublishAllDataMembersAttribute()
                     {
-                        FieldsAccessLevel = SerializationAccessLevel.Public_Only,
+                        FieldsAccessLevel = SerializationAccessLevel.PublicOnly,
                         PropertiesAccessLevel = SerializationAccessLevel.None
                     };
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Scope.Publishing;
-using Scope.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

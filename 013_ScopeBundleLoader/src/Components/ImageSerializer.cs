@@ -1,4 +1,3 @@
-using Scope.BundleLoader.Converters.JsonNetConverters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,5 @@
 using Newtonsoft.Json.Linq;
-using Scope.UnityEditor.Bundler;
 using UnityEngine;
-using Scope.CoreServices.Inspectable;
-using Scope.CoreServices;
 
 namespace Scope.BundleLoader.Components {
   /// <summary>

@@ -1,10 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Threading.Tasks;
-using Scope.UnityEditor.Bundler;
 using UnityEngine;
-using Scope.CoreServices.Inspectable;
-using Scope.CoreServices;
 
 namespace Scope.BundleLoader.Components {
   /// <summary>

@@ -6,24 +6,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using UnityEngine.Video;
-using Scope.RemoteAR.UI.TextMeshPro;
-using Scope.RemoteAR.UI.Sound;
-using Scope.RemoteAR.UI.Arrows;
 using Scope.BundleLoader.Components;
 using Scope.BundleLoader.Components.Canvas;
 using Scope.BundleLoader.Components.Particles;
-using Scope.RemoteAR.Game.Interactables;
 using Scope.RemoteAR.UI.Voice;
-using Scope.RemoteAR.TextureTargets;
 using System.Reflection;
 
 namespace Scope.BundleLoader.Components
 {
-    public interface IUnitySceneSerializer
-    {
-        Task DeserializeComponentFieldsAndProps<T>(JObject json, Component component, params string[] names) where T: Component;
-    }
-
     public class DeserializationProgress
     {
         public float Progress;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Scope.RemoteAR.Common;
 
 namespace Scope.BundleLoader.Components {
   /// <summary>

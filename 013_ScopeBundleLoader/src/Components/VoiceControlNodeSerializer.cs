@@ -1,8 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Scope.BundleLoader.Converters.JsonNetConverters;
-using Scope.CoreServices;
-using Scope.RemoteAR.GraphRunning;
-using Scope.RemoteAR.HoloVerse.VoiceCommands.NodeHandlers;
 using Scope.RemoteAR.UI.Voice;
 using System;
 using UnityEngine;

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Scope.BundleLoader.Components.Canvas {
-  using Scope.BundleLoader.Converters.JsonNetConverters;
 
   /// <summary>
   /// Restores a Button's transition, colours and target graphic.

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Scope.BundleLoader.Converters.JsonNetConverters;
 using System;
 using System.Threading.Tasks;
 using UnityEngine;

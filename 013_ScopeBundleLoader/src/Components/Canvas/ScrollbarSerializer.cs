@@ -1,4 +1,3 @@
-using Scope.BundleLoader.Converters.JsonNetConverters;
 using System;
 using System.Threading.Tasks;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using Scope.BundleLoader.Components.Particles.Modules;
-using Scope.CoreServices;
 using System.Threading.Tasks;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Scope.CoreServices;
 using System.Threading.Tasks;
 using UnityEngine;
 
