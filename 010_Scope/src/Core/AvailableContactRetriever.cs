@@ -196,7 +196,7 @@ namespace Scope.Core
 			void ContactsService_OnContactsReceived(object sender, EventArgs e)
 			{
 				Debug.Log($"OnContactsReceived");
-				tcs.SetResult(contactsService.Contacts);
+				tcs.TrySetResult(contactsService.Contacts);
 			}
 		}
 
@@ -221,10 +221,8 @@ namespace Scope.Core
 
 			void ContactsService_OnContactPresence(object sender, ContactEventArgs e)
 			{
-				// Only one call can happen, because the handler is removed in finally before any
-				// second event could reach an awaited task. A second event during the same wait
-				// would throw, though.
-				tcs.SetResult(true);
+				// A second event before the waiter resumes finds the task already completed.
+				tcs.TrySetResult(true);
 			}
 		}
 	}

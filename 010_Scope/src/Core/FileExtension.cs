@@ -75,7 +75,7 @@ namespace Scope.Core
         public static readonly IEnumerable<FileExtension> SPREADSHEET = new[]
         {
             new FileExtension("xls"),
-            new FileExtension("clsm"),
+            new FileExtension("xlsm"),
             new FileExtension("xlsx")
         };
 

@@ -29,7 +29,7 @@ namespace Scope.Core
             {
                 if (predicate())
                 {
-                    predicateTcs.SetResult(true);
+                    predicateTcs.TrySetResult(true);
                 }
             };
             tickProvider.RegisterForTick(checkPredicate);
@@ -43,7 +43,7 @@ namespace Scope.Core
 
             var completedTask = await Task.WhenAny(predicateTcs.Task, timeoutTcs.Task);
             // Unregistered only after the race ends; until then, a true predicate on a later tick
-            // would call SetResult again on a completed source and throw.
+            // finds the source already completed and changes nothing.
             tickProvider.UnregisterTick(checkPredicate);
 
             if (completedTask == predicateTcs.Task)

@@ -41,7 +41,7 @@ namespace Scope.Core.Collections
 
 		public void Deselect(T item)
 		{
-			if (!_items.Contains(item)) { throw new InvalidOperationException("Cannot select item as it does not exist in the collection"); }
+			if (!_items.Contains(item)) { throw new InvalidOperationException("Cannot deselect item as it does not exist in the collection"); }
 			if (_currentSelection == item)
 			{
 				if (_currentSelection != null)
