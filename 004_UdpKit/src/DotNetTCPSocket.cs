@@ -185,7 +185,6 @@ namespace UdpKit {
             // an error.
             if (this.socket.Connected && !this.shutdown) {
                 this.TrySocketShutdown();
-                this.socket.Disconnect(false);
             }
 
             this.shutdown = true;
@@ -196,9 +195,14 @@ namespace UdpKit {
             base.Dispose();
         }
 
+        /// <summary>
+        /// Shutdown then Disconnect; Shutdown wakes the other loop, which may close the socket
+        /// first, so either call may fail.
+        /// </summary>
         private void TrySocketShutdown() {
             try {
                 this.socket.Shutdown(SocketShutdown.Both);
+                this.socket.Disconnect(false);
             }
             catch (Exception ex) {
                 UdpLog.Debug("Socket Shutdown Exception: $" + ex.Message);
@@ -236,8 +240,7 @@ namespace UdpKit {
                     // bytes have arrived.
                     while (offset != preBuffer.Length && !this.stop) {
                         try {
-                            offset += this.socket.Receive(preBuffer, offset, preBuffer.Length - offset, 
-                                SocketFlags.None);
+                            offset += this.ReceiveSome(preBuffer, offset, preBuffer.Length - offset);
                         }
                         catch (SocketException ex) {
                             HandleSocketIOException(ex);
@@ -262,7 +265,7 @@ namespace UdpKit {
                     // or stop is set.
                     while (offset != length && !this.stop) {
                         try {
-                            offset += this.socket.Receive(buffer, offset, length - offset, SocketFlags.None);
+                            offset += this.ReceiveSome(buffer, offset, length - offset);
                         }
                         catch (SocketException ex) {
                             HandleSocketIOException(ex);
@@ -277,10 +280,10 @@ namespace UdpKit {
             }
             catch (SocketException ex) {
                 UdpLog.Error($"ReadLoop.SocketException: errorCode=[{ex.SocketErrorCode}] msg=[{ex.Message}] Shutdown and Close the Socket.");
+                this.connected = false;
                 // Shutdown is skipped when the error already means the socket was shut down.
                 if (this.socket.Connected && ex.SocketErrorCode != SocketError.Shutdown) {
                     this.TrySocketShutdown();
-                    this.socket.Disconnect(false);
                 }
                 this.shutdown = true;
                 this.socket.Close();
@@ -290,6 +293,17 @@ namespace UdpKit {
                 // ends the loop quietly.
                 this.stop = true;
             }
+        }
+
+        /// <summary>
+        /// Receive returns 0 once the peer has closed the connection; that ends the read loop.
+        /// </summary>
+        private int ReceiveSome(byte[] buffer, int offset, int size) {
+            int received = this.socket.Receive(buffer, offset, size, SocketFlags.None);
+            if (received == 0) {
+                throw new SocketException((int)SocketError.ConnectionReset);
+            }
+            return received;
         }
 
         /// <summary>
@@ -344,7 +358,6 @@ namespace UdpKit {
                 UdpLog.Error($"WriteLoop.SocketException: errorCode=[{ex.SocketErrorCode}] msg=[{ex.Message}] Shutdown and Close the Socket.");
                 if (this.socket.Connected && ex.SocketErrorCode != SocketError.Shutdown) {
                     this.TrySocketShutdown();
-                    this.socket.Disconnect(false);
                 }
                 this.shutdown = true;
                 this.socket.Close();

@@ -284,8 +284,8 @@ namespace Scope.Core
             {
                 value = method(key);
                 // The lambda writes the captured value; it is read only after WaitFor has
-                // returned.
-                CacheValue(key, value);
+                // returned. A missing key's default is not cached, so HasKey stays false.
+                if (PlayerPrefs.HasKey(key)) CacheValue(key, value);
             });            
 
             return value;
@@ -301,7 +301,7 @@ namespace Scope.Core
 
             WaitFor(() => {
                 value = method(key, defaultValue);
-                CacheValue(key, value);
+                if (PlayerPrefs.HasKey(key)) CacheValue(key, value);
             });
 
             return value;

@@ -89,8 +89,8 @@ namespace Scope.RemoteAR
 
         public override int GetHashCode()
         {
-            // Adds 1000 plus revision to the base hash so revision affects it.
-            return base.GetHashCode() + 1000 + Revision;
+            // Equality ignores revision, so the hash does too.
+            return base.GetHashCode();
         }
 
         public System.Version ToSystemVersion()

@@ -100,7 +100,7 @@ namespace Scope.Core.NetworkServices
 
         public void ConnectedTo(Guid peerId)
         {
-            ConnectedPeerID.Equals(peerId);
+            ConnectedPeerID = peerId;
         }
     }
 }
