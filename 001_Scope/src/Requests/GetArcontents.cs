@@ -44,11 +44,12 @@ namespace Scope.Requests
             var jsonResponse = JObject.Parse(str);
 
             if (jsonResponse != null) {
-                if (ParseResponse(jsonResponse).OrderByDescending(x => x.PublishedAt).FirstOrDefault() != null) {
+                var arContents = ParseResponse(jsonResponse);
+                if (arContents.OrderByDescending(x => x.PublishedAt).FirstOrDefault() != null) {
                     string cacheKey = scenario.GraphQLId ?? scenario.UniqueID;
                     Cache.CacheDocument(user, cacheKey, jsonResponse, scenario.CacheVersion);
                 }
-                return Task.FromResult(ParseResponse(jsonResponse));
+                return Task.FromResult(arContents);
             }
             return Task.FromResult((IEnumerable<IArContentDescription>) null);
         }

@@ -16,15 +16,16 @@ namespace Scope.Requests {
         /// </summary>
         private static string GetURL(Core.ICompany company, Core.IUser user) {
             string AuthToken = user.AuthToken;
-            string uploadURL = URLFormatHelpers.URLFormat($"/api/v2/photos/?company={company.Permalink}", AuthToken);
+            string uploadURL = URLFormatHelpers.URLFormat("/api/v2/photos/?company={0}&user_token={1}", company.Permalink, AuthToken);
             return Endpoints.API_URL + uploadURL;
         }
         /// <summary>
         /// Only the end of the name counts, and case matters: "a.png" gives image/png, "a.jpeg" or
-        /// "a.jpg" gives image/jpg, and anything else, such as "a.PNG", gives an empty string.
+        /// "a.jpg" gives image/jpg, and anything else, such as "a.PNG", gives application/octet-stream,
+        /// which the server refuses with the upload error.
         /// </summary>
         private static string MimeType(string filename) {
-            string mimeType = "";
+            string mimeType = "application/octet-stream";
             if(Regex.IsMatch(filename, @"png\Z")) {
                 mimeType = "image/png";
             } else if(Regex.IsMatch(filename, @"jpe?g\Z")) {

@@ -60,9 +60,9 @@ namespace Scope.WebModels
             this.ID = (int)data["id"];
             this.Name = (string)data["name"];
             this.Permalink = (string)data["permalink"];
-            // The logo path is always appended to the API base, so the server is expected to send
-            // a relative path.
-            this.LogoURL = Endpoints.API_URL + (string)data["logo_url"];
+            // A relative logo path is appended to the API base; an absolute one (as GetJSON writes
+            // it) is kept.
+            this.LogoURL = Uri.IsWellFormedUriString((string)data["logo_url"], UriKind.Absolute) ? (string)data["logo_url"] : Endpoints.API_URL + (string)data["logo_url"];
             this.UUID = new Guid((string)data["uuid"]);
             if (data["can_create_tag"] != null)
             {
@@ -117,8 +117,8 @@ namespace Scope.WebModels
         }
         
         /// <summary>
-        /// Round-trips through the JObject constructor, but LogoURL already carries the API prefix,
-        /// so parsing this again prefixes it twice; the guest policy is not written.
+        /// Round-trips through the JObject constructor, which keeps the already-prefixed LogoURL;
+        /// the guest policy is not written.
         /// </summary>
         public JObject GetJSON()
         {
