@@ -100,7 +100,7 @@ namespace Scope.Core
 
 		/// <summary>
 		/// Shortcut for a toggle that blocks nothing: navigation stays unblocked and the priority
-		/// is Optional.
+		/// is Passive.
 		/// </summary>
 		public ChecklistToggledEventArgs(bool shouldOpen)
 		{

@@ -218,7 +218,7 @@ namespace Scope.WebModels
                 // The older format sends company_id as a number; it is turned into a string to
                 // match the typed format.
                 CompanyId = json["company_id"].Value<int>().ToString();
-                // A missing session_type defaults to DEFAULT instead of throwing.
+                // A missing session_type defaults to Persistent instead of throwing.
                 if (json["session_type"] == null)
                 {
                     SessionType = SessionTypes.Persistent;

@@ -18,7 +18,7 @@ namespace Scope.WebModels {
         private const string PRACTICE_SESSIONS_KEY = "practiceSessions";
 
         /// <summary>
-        /// Active and Inactive are set locally, not from event data, so a quiz in either state
+        /// Active and Unresolved are set locally, not from event data, so a quiz in either state
         /// still awaits resolution.
         /// </summary>
         private static readonly QuizState[] UNRESOLVED_STATES = new[]{ QuizState.Active, QuizState.Unresolved };
