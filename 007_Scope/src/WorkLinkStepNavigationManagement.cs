@@ -39,7 +39,7 @@ namespace Scope
 
         public void GotoStep(int step, NavigationSource navigationSource, Scope.Core.UserPermaLink userPermaLink, bool noHistory = false)
         {
-            if (noHistory == false)
+            if (noHistory == false && scopeFlow.FindSequenceStepById(step) != null)
             {
 				int currentStep = scopeFlow.CurrentStep.ID;
 				// The push is skipped when the top already equals the current step, so repeated
@@ -136,7 +136,7 @@ namespace Scope
         {
             if (step == null) return INVALID_STEP_ID;
 
-            var nextEnabled = ScopeSDK.sdk.GetProperty("NextEnabled");
+            step.Properties.TryGetValue("NextEnabled", out var nextEnabled);
             // A value of "false", in any case and with surrounding spaces, disables forward
             // navigation. Any other value, or no value, allows it.
             if (nextEnabled != null && nextEnabled.Trim().ToLower() == "false") return INVALID_STEP_ID;

@@ -28,7 +28,7 @@ namespace Scope.BundleLoader
                 ForceRotateAboutCenter = data.ForceRotateAboutCenter,
                 Target = data.Target.HasValue 
                     ? context.GetTransformForIndex(data.Target.Value)?.gameObject : null,
-                OverrideRotationAnimations = true
+                OverrideRotationAnimations = data.OverrideRotationAnimations
             };
 
             var components = transform.gameObject.AddComponent<Billboard>();

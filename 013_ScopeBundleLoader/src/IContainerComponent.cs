@@ -6,7 +6,7 @@ namespace Scope.BundleLoader
     /// Container panel of a step screen. TitleTemplate may hold UI variables that are resolved at
     /// runtime.
     /// </summary>
-    public interface IContainerComponent : IStepUIVariableComponent
+    public interface IContainerComponent : IStepUIVariableComponent, IStepUIComponentInitializer
     {
         public string TitleTemplate { get; }
         public Color TitleColor { get; }

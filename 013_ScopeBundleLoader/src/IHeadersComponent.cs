@@ -1,7 +1,7 @@
 using Scope.Core;
 namespace Scope.BundleLoader
 {
-    public interface IHeadersComponent : IStepUIVariableComponent
+    public interface IHeadersComponent : IStepUIVariableComponent, IStepUIComponentInitializer
     {
         /// <summary>
         /// All scope flow step links

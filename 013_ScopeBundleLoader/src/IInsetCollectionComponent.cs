@@ -5,7 +5,7 @@ namespace Scope.BundleLoader
     /// <summary>
     /// A step component holding zero or more insets.
     /// </summary>
-    public interface IInsetCollectionComponent : IStepUIComponent
+    public interface IInsetCollectionComponent : IStepUIComponent, IStepUIComponentInitializer
     {
         public IEnumerable<IInset> Insets { get; }
 

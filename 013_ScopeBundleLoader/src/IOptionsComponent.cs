@@ -1,6 +1,6 @@
 namespace Scope.BundleLoader
 {
-    public interface IOptionsComponent : IStepUIVariableComponent
+    public interface IOptionsComponent : IStepUIVariableComponent, IStepUIComponentInitializer
     {
         /// <summary>
         /// All scope flow step links

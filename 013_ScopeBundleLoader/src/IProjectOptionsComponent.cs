@@ -5,7 +5,7 @@ namespace Scope.BundleLoader
     /// <summary>
     /// Project title card with optional icon and logo.
     /// </summary>
-    public interface IProjectOptionsComponent : IStepUIVariableComponent
+    public interface IProjectOptionsComponent : IStepUIVariableComponent, IStepUIComponentInitializer
     {
         string TitleTemplate { get; }
         string SubtitleTemplate { get; }

@@ -6,7 +6,7 @@ namespace Scope.BundleLoader
     /// <summary>
     /// Description text block of a step screen. DescriptionTemplate may hold UI variables.
     /// </summary>
-    public interface ITextDescriptionComponent : IStepUIVariableComponent
+    public interface ITextDescriptionComponent : IStepUIVariableComponent, IStepUIComponentInitializer
     {
         public string DescriptionTemplate { get; }
         public string LayoutPreset { get; }

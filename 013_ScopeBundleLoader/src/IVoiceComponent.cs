@@ -1,6 +1,6 @@
 namespace Scope.BundleLoader
 {
-	public interface IVoiceComponent: IStepUIComponent
+	public interface IVoiceComponent: IStepUIComponent, IStepUIComponentInitializer
 	{
 		/// <summary>
 		/// The text this step component hands to speech output.

@@ -54,7 +54,7 @@ namespace Scope.BundleLoader
         {
             visibilityManager.OverrideVisibility(ScopeAsset, TargetVisibility, VisibilityOverrideSource.Animation, true);
 
-            // A custom material is applied only for Replace visibility and only when one is
+            // A custom material is applied only for Custom visibility and only when one is
             // assigned.
             if (TargetVisibility == Visibility.Custom && CustomMaterial != null)
             {

@@ -18,6 +18,7 @@ public static class PlayerProgram
     public static int Main()
     {
         var player = BuildScene();
+        new GameObject("Commands").AddComponent<Commands>().Player = player;
         PlayerLoop.Run();
         return player.LoadError == null ? 0 : 1;
     }

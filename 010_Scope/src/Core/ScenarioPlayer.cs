@@ -198,6 +198,9 @@ namespace Scope.Core
             ProjectLinkTrigger.LaunchProject = LaunchProject;
             foreach (var trigger in FindObjectsOfType<UrlObjectTrigger>())
                 trigger.UrlOpener = UrlOpener;
+            var speech = new TextToSpeechService();
+            speech.Initialize();
+            VoiceAPI.SetService(speech);
             OnScopeSDKActivated?.Invoke(this, new ScopeSDKActivationEventArgs(enterSource, startStepID, sdk));
         }
 

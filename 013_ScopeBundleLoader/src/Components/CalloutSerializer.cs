@@ -26,11 +26,7 @@ namespace Scope.BundleLoader.Components
         private const string KEY_TITLE_TEXT_COLOR = "titleTextColor";
         private const string KEY_TITLE_BACKGROUND_COLOR = "titleBackgroundColor";
         private const string KEY_DESCRIPTION_TEXT_COLOR = "descriptionTextColor";
-        /// <summary>
-        /// The trailing space is part of the key, so the JSON must contain it exactly for this
-        /// colour to be found.
-        /// </summary>
-        private const string KEY_DESCRIPTION_BACKGROUND_COLOR = "descriptionBackgroundColor ";
+        private const string KEY_DESCRIPTION_BACKGROUND_COLOR = "descriptionBackgroundColor";
         private const string KEY_LINE_COLOR = "lineColor";
 
         private const string KEY_VIEWS = "views";
