@@ -29,11 +29,19 @@ namespace Scope.BundleLoader
 					player.Play();
 					break;
 				case PlayAudioAction playAudio:
-					// The inset keeps only the asset id of its audio; the clip is the app's audio
-					// panel's to load.
-					Debug.Log($"Audio inset {playAudio.InsetId}: {insets.First(i => i.Id == playAudio.InsetId).AudioId}");
+					PlayAudio(sdk, insets.First(i => i.Id == playAudio.InsetId).AudioId);
 					break;
 			}
+		}
+
+		/// <summary>
+		/// The inset keeps only the asset id of its audio: the clip is loaded from the bundle.
+		/// </summary>
+		private static async void PlayAudio(ScopeSDK sdk, AssetId audioId)
+		{
+			var source = sdk.GetComponent<AudioSource>() ?? sdk.gameObject.AddComponent<AudioSource>();
+			source.clip = await new AudioClipLoader(new BundleDirectoryProvider(), new FileSystem(), new ScenarioMediaCache()).LoadAssetAsync(audioId);
+			source.Play();
 		}
 	}
 }
