@@ -14,7 +14,6 @@ namespace Foundation.Databinding
         public object Sender;
         public object Value;
 
-        public ObservableMessage() { }
         public ObservableMessage(string name, object value, object sender = null) { Name = name; Value = value; Sender = sender; }
 
         public T CastValue<T>() => Value == null ? default : (T)Value;
@@ -26,7 +25,6 @@ namespace Foundation.Databinding
     public interface IObservableModel
     {
         event Action<ObservableMessage> OnBindingUpdate;
-        void NotifyProperty(string memberName, object value);
     }
 
     /// <summary>Base model: NotifyProperty raises OnBindingUpdate with the member's new value.</summary>
@@ -36,9 +34,6 @@ namespace Foundation.Databinding
 
         public virtual void NotifyProperty(string memberName, object value) =>
             OnBindingUpdate?.Invoke(new ObservableMessage(memberName, value, this));
-
-        /// <summary>Notifies with the member's current value, read from the model.</summary>
-        public void RaisePropertyChanged(string memberName) => NotifyProperty(memberName, Members.Get(this, memberName));
 
         public virtual void Dispose() => OnBindingUpdate = null;
     }
@@ -100,8 +95,6 @@ namespace Foundation.Databinding
             return false;
         }
 
-        public static object Get(object model, string name) => TryGet(model, name, out var v) ? v : null;
-
         /// <summary>Sets a property or field, or calls a method with no parameter or with the value.</summary>
         public static void Set(object model, string name, object value)
         {
@@ -153,15 +146,9 @@ namespace Foundation.Databinding
             }
         }
 
-        public object Model { get => DataInstance; set => DataInstance = value; }
-
-        public Type DataType => dataInstance?.GetType();
-
         public void Register(BindingBase binder) { if (!binders.Contains(binder)) binders.Add(binder); }
 
         public void Unregister(BindingBase binder) => binders.Remove(binder);
-
-        public object GetValue(string memberName) => Members.Get(dataInstance, memberName);
 
         public bool TryGetValue(string memberName, out object value) => Members.TryGet(dataInstance, memberName, out value);
 

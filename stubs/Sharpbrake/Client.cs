@@ -1,14 +1,9 @@
-// Stand-in for the error-report client (Sharpbrake.Client): config, notice building, and posting a notice as JSON over HTTP.
+// Stand-in for the error-report client (Sharpbrake.Client): config and notice building.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
 using System.Runtime.Serialization;
-using System.Text;
-using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Sharpbrake.Client.Model;
 
 namespace Sharpbrake.Client
@@ -37,29 +32,17 @@ namespace Sharpbrake.Client
         public RequestStatus Status { get; set; }
     }
 
-    /// <summary>Sends one JSON body to a URI; the default one posts with HttpClient.</summary>
     public interface IHttpRequestHandler
     {
-        Task<HttpResponseMessage> PostAsync(string uri, string json);
-    }
-
-    public class HttpRequestHandler : IHttpRequestHandler
-    {
-        private static readonly HttpClient Client = new HttpClient();
-
-        public Task<HttpResponseMessage> PostAsync(string uri, string json) =>
-            Client.PostAsync(uri, new StringContent(json, Encoding.UTF8, "application/json"));
     }
 
     public class AirbrakeNotifier
     {
         private readonly AirbrakeConfig config;
-        private readonly IHttpRequestHandler handler;
 
         public AirbrakeNotifier(AirbrakeConfig config, IHttpRequestHandler httpRequestHandler = null)
         {
             this.config = config ?? throw new ArgumentNullException(nameof(config));
-            handler = httpRequestHandler ?? new HttpRequestHandler();
         }
 
         public Notice BuildNotice(Severity severity, string message) => Build(severity, null, message, null);
@@ -82,27 +65,6 @@ namespace Sharpbrake.Client
                 Language = "C#"
             }
         };
-
-        public async Task<AirbrakeResponse> NotifyAsync(Notice notice)
-        {
-            if (string.IsNullOrEmpty(config.ProjectId) || string.IsNullOrEmpty(config.ProjectKey))
-                throw new Exception("Project Id and Project Key are required");
-            if (notice == null)
-                return new AirbrakeResponse { Status = RequestStatus.RequestError };
-            if (Utils.IsIgnoredEnvironment(config.Environment, config.IgnoreEnvironments))
-                return new AirbrakeResponse { Status = RequestStatus.Ignored };
-
-            string uri = Utils.GetRequestUri(config.ProjectId, config.ProjectKey, config.Host);
-            using (HttpResponseMessage message = await handler.PostAsync(uri, JsonConvert.SerializeObject(notice)))
-            {
-                string body = await message.Content.ReadAsStringAsync();
-                var response = (message.IsSuccessStatusCode && body.Length > 0
-                    ? JsonConvert.DeserializeObject<AirbrakeResponse>(body) : null) ?? new AirbrakeResponse();
-                response.Status = message.StatusCode == HttpStatusCode.Created ? RequestStatus.Success
-                    : message.IsSuccessStatusCode ? RequestStatus.Ignored : RequestStatus.RequestError;
-                return response;
-            }
-        }
     }
 
     public static class Utils

@@ -64,22 +64,6 @@ namespace UnityEngine
             return i;
         }
 
-        public int AddKey(float time, float value)
-        {
-            int i = AddKey(new Keyframe(time, value));
-            if (i >= 0) SmoothTangents(i, 0f);
-            return i;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            list.RemoveAt(index);
-            int i = AddKey(key);
-            return i >= 0 ? i : index;
-        }
-
-        public void RemoveKey(int index) => list.RemoveAt(index);
-
         // Sets both tangents of the key to a blend of the slopes to its neighbours; weight -1..1
         // leans towards the incoming (-1) or outgoing (1) slope, 0 averages them.
         public void SmoothTangents(int index, float weight)
@@ -146,8 +130,5 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
-            Linear(timeStart, value, timeEnd, value);
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -22,13 +20,10 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
 
         public static void Quit() => PlayerLoop.quitRequested = true;
-        public static void Quit(int exitCode) => Quit();
 
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isMobilePlatform => false;
-        public static bool isFocused => true;
-        public static bool isBatchMode => true;
 
         public static RuntimePlatform platform
         {
@@ -64,17 +59,6 @@ namespace UnityEngine
         public static string temporaryCachePath => Folder("cache");
         public static string dataPath => Folder("data");
         public static string streamingAssetsPath => Folder(Path.Combine("data", "StreamingAssets"));
-        public static string consoleLogPath => "";
-
-        public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "Player";
-        public static string companyName { get; set; } = "DefaultCompany";
-        public static string identifier { get; set; } = "com.DefaultCompany.Player";
-        public static string unityVersion => "2019.4.0f1";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; } = true;
 
         /// <summary>The last URL passed to OpenURL (nothing is opened).</summary>
         public static string LastOpenedURL { get; private set; }
@@ -114,28 +98,8 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English = 10 }
-
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
-
     public static class SystemInfo
     {
         public static string deviceName => Environment.MachineName;
-        public static string deviceModel => Environment.MachineName;
-        public static DeviceType deviceType => DeviceType.Desktop;
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int processorCount => Environment.ProcessorCount;
-        public static string unsupportedIdentifier => "n/a";
-
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                const string machineId = "/etc/machine-id";
-                if (File.Exists(machineId)) return File.ReadAllText(machineId).Trim();
-                using (var sha = System.Security.Cryptography.SHA1.Create())
-                    return BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).Replace("-", "").ToLowerInvariant();
-            }
-        }
     }
 }

@@ -17,12 +17,7 @@ namespace UnityEngine
         ILogHandler logHandler { get; set; }
         bool logEnabled { get; set; }
         LogType filterLogType { get; set; }
-        bool IsLogTypeAllowed(LogType logType);
         void Log(LogType logType, object message);
-        void Log(LogType logType, object message, Object context);
-        void Log(object message);
-        void LogWarning(string tag, object message);
-        void LogError(string tag, object message);
         void LogException(Exception exception);
     }
 
@@ -66,17 +61,11 @@ namespace UnityEngine
         {
             if (IsLogTypeAllowed(logType)) logHandler?.LogFormat(logType, context, "{0}", Text(message));
         }
-        public void Log(LogType logType, string tag, object message) => Log(logType, (object)$"{tag}: {Text(message)}");
-        public void Log(object message) => Log(LogType.Log, message);
-        public void Log(string tag, object message) => Log(LogType.Log, tag, message);
-        public void LogWarning(string tag, object message) => Log(LogType.Warning, tag, message);
-        public void LogError(string tag, object message) => Log(LogType.Error, tag, message);
         public void LogException(Exception exception) => LogException(exception, null);
         public void LogException(Exception exception, Object context)
         {
             if (logEnabled) logHandler?.LogException(exception, context);
         }
-        public void LogFormat(LogType logType, string format, params object[] args) => LogFormat(logType, null, format, args);
         public void LogFormat(LogType logType, Object context, string format, params object[] args)
         {
             if (IsLogTypeAllowed(logType)) logHandler?.LogFormat(logType, context, format, args);
@@ -87,7 +76,6 @@ namespace UnityEngine
     {
         static readonly ILogHandler DefaultHandler = new ConsoleLogHandler();
         public static ILogger unityLogger { get; } = new Logger(DefaultHandler);
-        public static bool isDebugBuild => true;
 
         internal static void ResetLogger()
         {
@@ -97,49 +85,16 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => unityLogger.Log(LogType.Log, message);
-        public static void Log(object message, Object context) => unityLogger.Log(LogType.Log, message, context);
         public static void LogWarning(object message) => unityLogger.Log(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => unityLogger.Log(LogType.Warning, message, context);
         public static void LogError(object message) => unityLogger.Log(LogType.Error, message);
-        public static void LogError(object message, Object context) => unityLogger.Log(LogType.Error, message, context);
-        public static void LogAssertion(object message) => unityLogger.Log(LogType.Assert, message);
         public static void LogException(Exception exception) => unityLogger.LogException(exception);
         public static void LogException(Exception exception, Object context) => unityLogger.LogException(exception, context);
         public static void LogFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Log, null, format, args);
-        public static void LogFormat(Object context, string format, params object[] args) => unityLogger.LogFormat(LogType.Log, context, format, args);
-        public static void LogWarningFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Warning, null, format, args);
         public static void LogErrorFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Error, null, format, args);
-        public static void LogErrorFormat(Object context, string format, params object[] args) => unityLogger.LogFormat(LogType.Error, context, format, args);
-
-        public static void Assert(bool condition) { if (!condition) unityLogger.Log(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) unityLogger.Log(LogType.Assert, message); }
-
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
     }
 }
 
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception
-    {
-        public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
-    }
-
-    /// <summary>Checks that throw AssertionException when they fail.</summary>
-    public static class Assert
-    {
-        static void Check(bool ok, string what, string message) { if (!ok) throw new AssertionException(what, message); }
-        public static void IsTrue(bool condition, string message = null) => Check(condition, "Value was False", message);
-        public static void IsFalse(bool condition, string message = null) => Check(!condition, "Value was True", message);
-        public static void IsNull(object value, string message = null) => Check(value == null || value is Object o && o == null, "Value was not Null", message);
-        public static void IsNotNull(object value, string message = null) => Check(!(value == null || value is Object o && o == null), "Value was Null", message);
-        public static void AreEqual<T>(T expected, T actual, string message = null) =>
-            Check(System.Collections.Generic.EqualityComparer<T>.Default.Equals(expected, actual), $"Values are not equal. Expected: {expected} == {actual}", message);
-        public static void AreNotEqual<T>(T expected, T actual, string message = null) =>
-            Check(!System.Collections.Generic.EqualityComparer<T>.Default.Equals(expected, actual), $"Values are equal. Expected: {expected} != {actual}", message);
-    }
+    public static class Assert { }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public bool isDone => result != Result.InProgress;
 
         public UnityWebRequest(string url, string method = "GET", DownloadHandler downloadHandler = null)
         {

@@ -41,7 +41,6 @@ namespace UnityEngine
 
         public virtual string name { get => objectName; set => objectName = value; }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => instanceId;
         public override int GetHashCode() => instanceId;
         public override string ToString() => destroyed ? "null" : $"{name} ({GetType().FullName})";
 
@@ -97,30 +96,18 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
             LoadedSnapshot().OfType<T>().Where(o => includeInactive ? !IsAssetObject(o) && !o.destroyed : InScene(o)).ToArray();
-        public static Object[] FindObjectsOfType(Type type) =>
-            LoadedSnapshot().Where(o => type.IsInstanceOfType(o) && InScene(o)).ToArray();
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
 
         static bool IsAssetObject(Object o) => (o as GameObject ?? (o as Component)?.gameObject)?.IsAsset ?? o.isAsset;
 
         // ---- cloning ----
         public static Object Instantiate(Object original) => InstantiateCore(original, null, null, null, true);
-        public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
             InstantiateCore(original, parent, null, null, instantiateInWorldSpace);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            InstantiateCore(original, null, position, rotation, true);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            InstantiateCore(original, parent, position, rotation, true);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
 
         static Object InstantiateCore(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldStays)
         {

@@ -44,7 +44,7 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex, inflateMesh;
+        public bool inflateMesh;
         public float skinWidth = 0.01f;
         protected override Bounds LocalShape => sharedMesh != null ? sharedMesh.bounds : default;
     }

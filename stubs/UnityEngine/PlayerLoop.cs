@@ -129,11 +129,6 @@ namespace UnityEngine
             lock (invokes) invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            lock (invokes) return invokes.Any(i => i.target == target && (method == null || i.method == method));
-        }
-
         static void RunInvokes()
         {
             List<InvokeEntry> due;
@@ -231,13 +226,9 @@ namespace UnityEngine
     {
         internal static double timeAsDouble, unscaledTimeAsDouble, fixedTimeAsDouble;
         public static float time => (float)timeAsDouble;
-        public static float unscaledTime => (float)unscaledTimeAsDouble;
         public static float realtimeSinceStartup => (float)unscaledTimeAsDouble;
-        public static float timeSinceLevelLoad => (float)timeAsDouble;
-        public static float fixedTime => (float)fixedTimeAsDouble;
         public static float deltaTime => PlayerLoop.FrameTime * timeScale;
         public static float unscaledDeltaTime => PlayerLoop.FrameTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
@@ -278,7 +269,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     /// <summary>A yield instruction that the loop polls each frame through keepWaiting (it is an IEnumerator that runs while keepWaiting).</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -307,35 +297,12 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     /// <summary>An operation that finishes later; coroutines yielding it resume once isDone. Subclasses report progress and call Complete.</summary>
     public class AsyncOperation : YieldInstruction
     {
         bool done;
         Action<AsyncOperation> completedHandlers;
         public virtual bool isDone => done;
-        public virtual float progress => done ? 1f : 0f;
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add { if (isDone) value(this); else completedHandlers += value; }
-            remove { completedHandlers -= value; }
-        }
 
         /// <summary>Marks the operation done and calls the completed handlers.</summary>
         protected internal void Complete()

@@ -3,9 +3,6 @@ namespace UnityEngine
 {
     public partial class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-
         Vector2 anchorMinField = new Vector2(0.5f, 0.5f), anchorMaxField = new Vector2(0.5f, 0.5f);
         Vector2 anchoredPositionField = Vector2.zero, sizeDeltaField = new Vector2(100f, 100f), pivotField = new Vector2(0.5f, 0.5f);
 
@@ -16,12 +13,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition { get => anchoredPositionField; set { anchoredPositionField = value; Changed(); } }
         public Vector2 sizeDelta { get => sizeDeltaField; set { sizeDeltaField = value; Changed(); } }
         public Vector2 pivot { get => pivotField; set { pivotField = value; Changed(); } }
-
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(anchoredPositionField.x, anchoredPositionField.y, localPos.z);
-            set { anchoredPositionField = new Vector2(value.x, value.y); localPos = new Vector3(0, 0, value.z); Changed(); }
-        }
 
         /// <summary>The parent's rectangle in its own local space (empty at the origin when the parent is no RectTransform).</summary>
         Rect ParentRect => parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);
@@ -82,29 +73,5 @@ namespace UnityEngine
                 anchoredPosition = anchoredPositionField + Vector2.Scale(d, pivotField);
             }
         }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var pr = ParentRect;
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size - pr.width * (anchorMaxField.x - anchorMinField.x), sizeDeltaField.y);
-            else sizeDelta = new Vector2(sizeDeltaField.x, size - pr.height * (anchorMaxField.y - anchorMinField.y));
-        }
-
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.x, r.y, 0);
-            corners[1] = new Vector3(r.x, r.y + r.height, 0);
-            corners[2] = new Vector3(r.x + r.width, r.y + r.height, 0);
-            corners[3] = new Vector3(r.x + r.width, r.y, 0);
-        }
-
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            GetLocalCorners(corners);
-            for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
-        }
-
-        public void ForceUpdateRectTransforms() { }
     }
 }

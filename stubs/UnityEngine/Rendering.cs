@@ -16,8 +16,6 @@ namespace UnityEngine
     public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
     public enum MotionVectorGenerationMode { Camera = 0, Object = 1, ForceNoMotion = 2 }
     public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
-    public enum LineTextureMode { Stretch = 0, Tile = 1, DistributePerSegment = 2, RepeatPerSegment = 3 }
-    public enum LineAlignment { View = 0, Local = 1, TransformZ = 1 }
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3, Rectangle = 3, Disc = 4 }
     public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
     public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
@@ -124,7 +122,6 @@ namespace UnityEngine
             data[i] = c.r; data[i + 1] = c.g; data[i + 2] = c.b; data[i + 3] = c.a;
         }
 
-        public Color GetPixel(int x, int y) => GetPixel32(x, y);
         public void SetPixel(int x, int y, Color color) => SetPixel32(x, y, color);
 
         public Color[] GetPixels()
@@ -349,12 +346,10 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public int renderQueue { get => queue >= 0 ? queue : (shader != null ? shader.renderQueue : 2000); set => queue = value; }
-        public string[] shaderKeywords { get => keywords.ToArray(); set => keywords = new HashSet<string>(value ?? new string[0]); }
 
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : name == "_Color" ? Color.white : default;
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var f) ? f : 0f;
         public void SetInt(string name, int value) => floats[name] = value;
         public void SetVector(string name, Vector4 value) => vectors[name] = value;
         public Vector4 GetVector(string name) => vectors.TryGetValue(name, out var v) ? v : default;
@@ -437,7 +432,6 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh;
-        public int subMeshIndex;
         public Matrix4x4 transform;
     }
 
@@ -466,15 +460,12 @@ namespace UnityEngine
         [NonSerialized] private MaterialPropertyBlock propertyBlock;
 
         public bool enabled = true;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
         public bool receiveShadows = true;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         public LightProbeUsage lightProbeUsage = LightProbeUsage.BlendProbes;
         public ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
         public MotionVectorGenerationMode motionVectorGenerationMode = MotionVectorGenerationMode.Object;
 
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
 
         public Material sharedMaterial
@@ -556,14 +547,11 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         private Vector3[] points = new Vector3[0];
-        public bool useWorldSpace = true, loop;
+        public bool useWorldSpace = true;
         public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
         public AnimationCurve widthCurve = new AnimationCurve();
         public Color startColor = Color.white, endColor = Color.white;
-        public Gradient colorGradient = new Gradient();
         public int numCornerVertices, numCapVertices;
-        public LineTextureMode textureMode;
-        public LineAlignment alignment;
 
         public int positionCount { get => points.Length; set => Array.Resize(ref points, Math.Max(0, value)); }
         public void SetPosition(int index, Vector3 position) => points[index] = position;
@@ -594,7 +582,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public bool flipX, flipY;
         public SpriteDrawMode drawMode;
-        public Vector2 size;
         protected override Bounds LocalDrawBounds() => sprite != null ? sprite.bounds : default;
     }
 

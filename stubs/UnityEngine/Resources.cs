@@ -39,23 +39,10 @@ namespace UnityEngine
         }
 
         public static Object Load(string path) => Lookup(path);
-        public static Object Load(string path, Type systemTypeInstance) => As(Lookup(path), systemTypeInstance);
         public static T Load<T>(string path) where T : Object => (T)As(Lookup(path), typeof(T));
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var prefix = path.TrimEnd('/');
-            lock (assets)
-                return assets.Where(p => prefix.Length == 0 || p.Key == prefix || p.Key.StartsWith(prefix + "/"))
-                    .Select(p => As(p.Value, typeof(T)) as T).Where(a => a != null).ToArray();
-        }
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
             Object.LoadedSnapshot().OfType<T>().Where(o => !o.destroyed).ToArray();
-        public static Object[] FindObjectsOfTypeAll(Type type) =>
-            Object.LoadedSnapshot().Where(o => type.IsInstanceOfType(o) && !o.destroyed).ToArray();
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         public static AsyncOperation UnloadUnusedAssets()
         {

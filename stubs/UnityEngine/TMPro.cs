@@ -19,11 +19,8 @@ namespace TMPro
         CaplineLeft = 8193, Capline = 8194, CaplineRight = 8196,
     }
 
-    public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16 }
-
     public class TMP_FontAsset : ScriptableObject
     {
-        public Material material;
     }
 
     public struct TMP_CharacterInfo
@@ -60,14 +57,12 @@ namespace TMPro
         public virtual string text { get => m_text; set { m_text = value ?? string.Empty; info = null; } }
         public TMP_FontAsset font { get; set; }
         public float fontSize { get; set; } = 36f;
-        public FontStyles fontStyle { get; set; }
         public float lineSpacing { get; set; }
         public bool enableWordWrapping { get; set; } = true;
         public bool richText { get; set; } = true;
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
         public Vector4 margin { get; set; }
         public Color faceColor { get; set; } = Color.white;
-        public bool isOverlay { get; set; }
 
         public float alpha
         {
@@ -85,8 +80,6 @@ namespace TMPro
 
         public float preferredWidth => TextMetrics.Width(m_text, Em) + margin.x + margin.z;
         public float preferredHeight => (m_text.Length == 0 ? 0f : TextMetrics.Lines(m_text).Length * LineHeight) + margin.y + margin.w;
-
-        public TMP_TextInfo textInfo => info ?? (info = GetTextInfo(m_text));
 
         public void ForceMeshUpdate() => info = GetTextInfo(m_text);
 
@@ -136,8 +129,6 @@ namespace TMPro
         protected override float UnitsPerPoint => 0.1f;
     }
 
-    public class TextMeshProUGUI : TMP_Text { }
-
     /// <summary>
     /// Editable text field. Setting text updates the shown label and raises onValueChanged; the field is
     /// focused by ActivateInputField or a pointer press, and ending the edit (DeactivateInputField,
@@ -146,22 +137,18 @@ namespace TMPro
     public class TMP_InputField : Selectable, IBeginDragHandler, IDragHandler, IEndDragHandler, ISubmitHandler
     {
         public enum InputType { Standard = 0, AutoCorrect = 1, Password = 2 }
-        public enum ContentType { Standard = 0, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         private string m_Text = string.Empty;
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public TMP_Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
         public InputType inputType { get; set; }
-        public ContentType contentType { get; set; }
         public int characterLimit { get; set; }
         public char asteriskChar { get; set; } = '*';
-        public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
 
         public string text
@@ -215,13 +202,6 @@ namespace TMPro
         {
             DeactivateInputField();
             base.OnDeselect(eventData);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            onSubmit.Invoke(m_Text);
-            DeactivateInputField();
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData) { }

@@ -14,9 +14,6 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public int sortingOrder { get; set; }
-        public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -35,8 +32,6 @@ namespace UnityEngine
         public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
         public RectOffset() { }
         public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
         public override string ToString() => $"RectOffset (l:{left} r:{right} t:{top} b:{bottom})";
@@ -45,10 +40,8 @@ namespace UnityEngine
     /// <summary>A font asset; glyphs are not rasterised, text is measured with fixed metrics (see TextMetrics).</summary>
     public sealed class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
         public Material material { get; set; }
-        public int fontSize { get; set; }
     }
 
     /// <summary>
@@ -135,14 +128,8 @@ namespace UnityEngine
         public string text { get; set; } = string.Empty;
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public float offsetZ { get; set; }
         public TextAlignment alignment { get; set; }
         public TextAnchor anchor { get; set; }
-        public float characterSize { get; set; } = 1f;
-        public float lineSpacing { get; set; } = 1f;
-        public float tabSize { get; set; } = 4f;
-        public bool richText { get; set; } = true;
         public Color color { get; set; } = Color.white;
     }
 }

@@ -14,35 +14,20 @@ namespace UnityEngine.UI
         public virtual Material material { get; set; }
         public virtual bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
-        public Canvas canvas => GetComponentInParent<Canvas>();
-        public virtual void SetAllDirty() { }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-        public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
-
         public Sprite sprite { get; set; }
-        public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-        public bool fillCenter { get; set; } = true;
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-        public int fillOrigin { get; set; }
-        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-        public bool fillClockwise { get; set; } = true;
-        private float fill = 1f;
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 
     /// <summary>A UI label; its preferred size is measured with the shared text metrics.</summary>
@@ -64,7 +49,6 @@ namespace UnityEngine.UI
         public int resizeTextMaxSize { get; set; } = 40;
 
         public virtual float preferredWidth => new TextGenerator().GetPreferredWidth(text, GetGenerationSettings(Vector2.zero));
-        public virtual float preferredHeight => new TextGenerator().GetPreferredHeight(text, GetGenerationSettings(new Vector2(rectTransform ? rectTransform.rect.width : 0f, 0f)));
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents) => new TextGenerationSettings
         {
@@ -127,7 +111,6 @@ namespace UnityEngine.UI
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Graphic targetGraphic { get; set; }
         public Navigation navigation { get; set; } = Navigation.defaultNavigation;
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 
         protected SelectionState currentSelectionState
         {
@@ -205,44 +188,10 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        private void Press()
-        {
-            if (IsActive() && IsInteractable()) onClick.Invoke();
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData == null || eventData.button == PointerEventData.InputButton.Left) Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
     public class Scrollbar : Selectable
     {
-        public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-
-        private float value_;
-        public Direction direction { get; set; }
-        public float size { get; set; } = 0.2f;
-        public int numberOfSteps { get; set; }
-        public RectTransform handleRect { get; set; }
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-
-        public float value
-        {
-            get => value_;
-            set
-            {
-                var v = Mathf.Clamp01(value);
-                if (numberOfSteps > 1) v = Mathf.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
-                if (v == value_) return;
-                value_ = v;
-                onValueChanged.Invoke(v);
-            }
-        }
     }
 
     public class ScrollRect : UIBehaviour
@@ -328,6 +277,5 @@ namespace UnityEngine.UI
 
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic { get; set; } = true;
     }
 }

@@ -8,11 +8,9 @@ namespace UnityGLTF
 	public interface IUniformMap
 	{
 		Material Material { get; }
-		IUniformMap Clone();
 		void SetAlphaMode(AlphaMode alphaMode);
 		void SetAlphaCutoff(double alphaCutoff);
 		void SetDoubleSided(bool doubleSided);
-		void SetVertexColorsEnabled(bool vertexColorsEnabled);
 		void SetNormalTexture(Texture normalTexture);
 		void SetNormalTexScale(double normalTexScale);
 		void SetNormalXOffset(Vector2 normalXOffset);
@@ -164,11 +162,8 @@ namespace UnityGLTF
 
 		public virtual void SetBaseColorFactor(Color baseColorFactor) => _material.SetColor("_Color", baseColorFactor);
 		public virtual void SetBaseColorTexture(Texture baseColorTexture) => _material.SetTexture("_MainTex", baseColorTexture);
-		public virtual void SetBaseColorTexCoord(int baseColorTexCoord) { }
 		public virtual void SetBaseColorXOffset(Vector2 baseColorXOffset) => SetOffset("_MainTex", baseColorXOffset);
-		public virtual void SetBaseColorXRotation(double baseColorXRotation) { }
 		public virtual void SetBaseColorXScale(Vector2 baseColorXScale) => _material.SetTextureScale("_MainTex", baseColorXScale);
-		public virtual void SetBaseColorXTexCoord(int baseColorXTexCoord) { }
 		public virtual void SetMetallicFactor(double metallicFactor) => _material.SetFloat("_Metallic", (float)metallicFactor);
 		// The standard shader takes smoothness, the opposite of roughness.
 		public virtual void SetRoughnessFactor(double roughnessFactor) => _material.SetFloat("_Glossiness", 1f - (float)roughnessFactor);
@@ -177,10 +172,7 @@ namespace UnityGLTF
 			_material.SetTexture("_MetallicGlossMap", metallicRoughnessTexture);
 			_material.EnableKeyword("_METALLICGLOSSMAP");
 		}
-		public virtual void SetMetallicRoughnessTexCoord(int metallicRoughnessTexCoord) { }
 		public virtual void SetMetallicRoughnessXOffset(Vector2 metallicRoughnessXOffset) => SetOffset("_MetallicGlossMap", metallicRoughnessXOffset);
-		public virtual void SetMetallicRoughnessXRotation(double metallicRoughnessXRotation) { }
 		public virtual void SetMetallicRoughnessXScale(Vector2 metallicRoughnessXScale) => _material.SetTextureScale("_MetallicGlossMap", metallicRoughnessXScale);
-		public virtual void SetMetallicRoughnessXTexCoord(int metallicRoughnessXTexCoord) { }
 	}
 }

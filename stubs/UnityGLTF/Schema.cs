@@ -68,7 +68,6 @@ namespace GLTF.Schema
 
 	public partial class GLTFRoot : GLTFProperty
 	{
-		public List<string> ExtensionsUsed { get; set; }
 		public List<Accessor> Accessors { get; set; }
 		public List<GLTFAnimation> Animations { get; set; }
 		public List<GLTFBuffer> Buffers { get; set; }
@@ -142,13 +141,11 @@ namespace GLTF.Schema
 	public class GLTFBuffer : GLTFChildOfRootProperty
 	{
 		public string Uri { get; set; }
-		public int ByteLength { get; set; }
 	}
 
 	public class GLTFImage : GLTFChildOfRootProperty
 	{
 		public string Uri { get; set; }
-		public string MimeType { get; set; }
 		public BufferViewId BufferView { get; set; }
 	}
 
@@ -160,7 +157,6 @@ namespace GLTF.Schema
 	public class TextureInfo : GLTFProperty
 	{
 		public TextureId Index { get; set; }
-		public int TexCoord { get; set; }
 	}
 
 	public class NormalTextureInfo : TextureInfo { public double Scale { get; set; } = 1; }
@@ -200,7 +196,6 @@ namespace GLTF.Schema
 
 	public class CameraOrthographic : GLTFProperty
 	{
-		public double XMag { get; set; }
 		public double YMag { get; set; }
 		public double ZFar { get; set; }
 		public double ZNear { get; set; }

@@ -252,7 +252,7 @@ namespace Scope.Tests
             Assert.Equal(3 * 8 * 6 * 4, frames.Length);
             var arrow = UnityEngine.Object.FindObjectsOfType<ArrowAnnotationView>(true).Single(v => v.transform.root.name != "Prefabs");
             Assert.Equal(new Vector3(1, 2, 3), arrow.transform.localPosition);
-            Assert.Equal(Color.red, arrow.GetComponentInChildren<MeshRenderer>(true).material.color);
+            Assert.Equal(Color.red, arrow.gameObject.GetComponentInChildren<MeshRenderer>(true).material.color);
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SpeechBubbleAnnotationView>(true), v => v.transform.root.name != "Prefabs");
         }
 

@@ -555,7 +555,7 @@ namespace Scope.Tests
 
             Assert.True((world.position - new Vector3(1, 2, 1)).magnitude < 1e-4f);
             Assert.True((back.position - new Vector3(1, 0, 0)).magnitude < 1e-4f);
-            Assert.True(Quaternion.Angle(back.rotation, Quaternion.identity) < 0.01f);
+            Assert.True(Mathf.Abs(Quaternion.Dot(back.rotation, Quaternion.identity)) > 0.999999f);
             Assert.Equal(new Vector3(5, 6, 7), converter.ContentToWorld(new Vector3(5, 6, 7)));
         }
 

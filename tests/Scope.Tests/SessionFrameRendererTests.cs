@@ -136,7 +136,7 @@ namespace Scope.Tests
             var parts = new List<string>();
             foreach (var arrow in Views<ArrowAnnotationView>())
             {
-                var renderer = arrow.GetComponentInChildren<MeshRenderer>(true);
+                var renderer = arrow.gameObject.GetComponentInChildren<MeshRenderer>(true);
                 parts.Add($"arrow {arrow.transform.localPosition} {renderer.material.color} {(arrow.gameObject.activeSelf ? "shown" : "hidden")}");
             }
             foreach (var line in Views<LineAnnotationView>())
@@ -144,7 +144,7 @@ namespace Scope.Tests
             parts.AddRange(Views<CursorAnnotationView>().Select(c => "cursor"));
             parts.AddRange(Views<HighlightAnnotationView>().Select(c => "highlight"));
             parts.AddRange(Views<SpeechBubbleAnnotationView>()
-                .Select(b => "bubble " + b.GetComponentInChildren<TMPro.TMP_InputField>(true).text));
+                .Select(b => "bubble " + b.gameObject.GetComponentInChildren<TMPro.TMP_InputField>(true).text));
             parts.Add("precision " + (GameObject.Find("Precision Image") != null ? "on" : "off"));
             return string.Join("|", parts);
         }

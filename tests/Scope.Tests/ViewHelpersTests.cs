@@ -52,7 +52,7 @@ namespace Scope.Tests
         public void H10_TextMeshProBinderFollowsItsViewModelAndTheSizerItsLength()
         {
             var (root, child) = View();
-            var text = child.AddComponent<TextMeshProUGUI>();
+            var text = child.AddComponent<TextMeshPro>();
             var sizer = child.AddComponent<TextLengthFontSizer>();
             var curve = new AnimationCurve(new Keyframe(0, 40), new Keyframe(20, 20));
             typeof(TextLengthFontSizer).GetField("curve", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sizer, curve);
@@ -115,7 +115,7 @@ namespace Scope.Tests
             camera.transform.position = new Vector3(-10, 0, 0);
             ticks.Run(1);
 
-            Assert.True(Quaternion.Angle(Quaternion.Euler(20, 90, 0), facing) < 0.01f);
+            Assert.True(Mathf.Abs(Quaternion.Dot(Quaternion.Euler(20, 90, 0), facing)) > 0.999999f);
             Assert.Equal(facing, arrow.transform.localRotation);
         }
 
