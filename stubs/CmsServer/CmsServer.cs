@@ -170,14 +170,16 @@ namespace CmsStandIn
             string name = (string)credentials["username"] ?? "";
             JObject user = Items("users").FirstOrDefault(u => string.Equals((string)u["username"], name, StringComparison.OrdinalIgnoreCase)
                 || string.Equals((string)u["email"], name, StringComparison.OrdinalIgnoreCase));
-            if (user == null) return (401, Err("Invalid username or password", "401.1"), null);
+            // Bad credentials go out as 422 with code 401.1: the client types a 401 status as
+            // Unauthorized before it reads the sign-in's own codes.
+            if (user == null) return (422, Err("Invalid username or password", "401.1"), null);
             string key = (string)user["username"];
             failedSignIns.TryGetValue(key, out int failures);
             if (failures >= MaxFailedSignIns) return (423, Err("Your account is locked", "423.1"), null);
             if ((string)user["password"] != (string)credentials["password"])
             {
                 failedSignIns[key] = failures + 1;
-                return (401, Err("Invalid username or password", "401.1"), null);
+                return (422, Err("Invalid username or password", "401.1"), null);
             }
             if (user["confirmed"]?.Value<bool>() == false) return (423, Err("Your account is not confirmed", "423.2"), null);
             failedSignIns.Remove(key);

@@ -66,7 +66,7 @@ namespace Scope.Tests
 
             var wrong = await new Login("ann", "not-it", Device).Execute();
             Assert.Null(wrong.Content);
-            Assert.Equal("401.1", wrong.Error.RawErrorCode);
+            Assert.IsType<Login.IncorrectCredentials>(wrong.Error);
 
             var byToken = new Authenticate(ok.Content.User.AuthToken);
             var again = await byToken.Execute();
