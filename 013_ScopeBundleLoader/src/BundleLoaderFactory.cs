@@ -247,7 +247,8 @@ namespace Scope.BundleLoader
 			materialExtrasDeserializer,
 			new Create2ChecklistDataDeserializer(),
 			new ARTrackerDeserializer(),
-			new StepConditionalDeserializer(triggerDeserializer));
+			new StepConditionalDeserializer(triggerDeserializer),
+			message => throw new BundleLoadException(message));
 		}
 
 		/// <summary>

@@ -56,7 +56,8 @@ namespace Scope.BundleLoader
       IMaterialExtrasDeserializer materialPropertyDeserializer,
       ICreate2ChecklistDataDeserializer checklistDataDeserializer,
       IARTrackerDeserializer arTrackerDeserializer,
-      IStepConditionalDeserializer stepConditionalDeserializer)
+      IStepConditionalDeserializer stepConditionalDeserializer,
+      FailureCoroutine onError)
     {
       // Every collaborator is required; a null argument fails at construction instead of partway
       // through a load.
@@ -71,6 +72,7 @@ namespace Scope.BundleLoader
       this.checklistDataDeserializer = checklistDataDeserializer ?? throw new System.ArgumentNullException(nameof(checklistDataDeserializer));
       this.arTrackerDeserializer = arTrackerDeserializer ?? throw new System.ArgumentNullException(nameof(arTrackerDeserializer));
       this.stepConditionalDeserializer = stepConditionalDeserializer ?? throw new System.ArgumentNullException(nameof(stepConditionalDeserializer));
+      this.onError = onError ?? throw new System.ArgumentNullException(nameof(onError));
     }
 
     /// <summary>
@@ -180,8 +182,7 @@ namespace Scope.BundleLoader
           + "  Please upgrade the project by reopening and saving it in the latest version of Create 2.");
 
         yield return onError.Invoke(errorMessage);
-        // Stopping here leaves TimeLineData unset on the bundle; the error is reported through
-        // onError instead of being thrown.
+        // Stopping here leaves TimeLineData unset on the bundle; onError reports the error.
         yield break;
       }
 

@@ -39,7 +39,12 @@ public class Commands : MonoBehaviour
     void Update()
     {
         var sdk = ScopeSDK.sdk;
-        if (Player.LoadError != null || sdk == null || !sdk.scopeFlow.HasCurrentStep || Time.time < waitUntil)
+        if (Player.LoadError != null || sdk == null || Time.time < waitUntil)
+            return;
+        // A raw glTF's SDK holds no flow: its scene is only shown, and quit still ends the play.
+        if (sdk.scopeFlow == null && lines.TryDequeue(out var input) && input.Trim() == "quit")
+            Application.Quit();
+        if (sdk.scopeFlow == null || !sdk.scopeFlow.HasCurrentStep)
             return;
         if (printIn >= 0 && printIn-- == 0)
             Print(sdk.scopeFlow.CurrentStep);

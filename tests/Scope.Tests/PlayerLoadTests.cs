@@ -129,6 +129,21 @@ namespace Scope.Tests
             Assert.Equal(steps, ScopeSDK.sdk.scopeFlow?.GetAllSteps().Count() ?? 0);
         }
 
+        [Fact]
+        public void AnObsoleteTimelineStopsTheLoadWithTheProjectsError()
+        {
+            var bundle = BundleFile.Create2(out var steps);
+            var rotate = new Newtonsoft.Json.Linq.JObject { ["effectorType"] = "transformRotate", ["startTime"] = 0, ["endTime"] = 1, ["node"] = 0, ["rotationAmount"] = 90 };
+            bundle.Extras["timelineData"]["timelines"][Guid.NewGuid().ToString()] = new Newtonsoft.Json.Linq.JObject { ["stepId"] = steps[0].ToString(), ["loopTime"] = 1, ["fragments"] = new Newtonsoft.Json.Linq.JArray(rotate) };
+
+            var player = Play(bundle.Zip(folder), "2.1.0");
+
+            Assert.IsType<BundleLoadException>(player.LoadError);
+            Assert.StartsWith("The project version is no longer supported.", player.LoadError.Message);
+            Assert.Equal("Deserializing Timeline Data", LoadingSteps.Last());
+            Assert.Contains(log, m => m.StartsWith("Loading failed at \"Deserializing Timeline Data\": BundleLoadException"));
+        }
+
         [Theory]
         [InlineData("{\"scenario_name\":\"Pump\",\"scope_extension_version\":\"6\"}", 6, "Pump")]
         [InlineData("{\"scenario_name\":\"Pump\",\"scope_extension_version\":\"7.1.0\"}", 7, "Pump")]

@@ -135,6 +135,25 @@ namespace Scope.Tests
             Assert.True(item.isComplete && item.IsOptionSelected(0));
         }
 
+        [Fact]
+        public void TheFinishButtonEndsThePlay()
+        {
+            var log = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => log.Add(message);
+            var bundle = PlayBundle(out var steps);
+            var ui = bundle.Extras["uiData"][steps[0].ToString()];
+            ui["active"] = ButtonsComponent.FINISH_PROCEDURE_TEMPLATE_NAME;
+            ui[ButtonsComponent.FINISH_PROCEDURE_TEMPLATE_NAME] = ui["Instruction"];
+            var player = Play(bundle.Zip(folder), "2.1.0");
+            var buttons = ScopeSDK.sdk.scopeFlow.CurrentStep.StepUI.Components.OfType<IButtonsComponent>().Single();
+
+            StepUIActionRunner.Run(buttons.OkButton.Action, player.UrlOpener);
+
+            Assert.Contains("The work instruction is finished.", log);
+            PlayerLoop.Run();
+            Assert.Null(player.Sdk);
+        }
+
         /// <summary>A flow built by hand: A (one, two) links to B (three, four) by default and by "branch".</summary>
         static ScopeFlow Flow(out WorkLinkStepNavigationManagement navigation)
         {

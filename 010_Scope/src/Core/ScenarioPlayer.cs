@@ -155,6 +155,12 @@ namespace Scope.Core
 
         private void OnApplicationQuit() => CleanupScopeSDK();
 
+        private void OnProcedureFinished(object sender, EventArgs e)
+        {
+            Debug.Log("The work instruction is finished.");
+            Application.Quit();
+        }
+
         private void OnStepLoadRequested(object sender, StepLoadRequestArgs e) => StartCoroutine(LoadStep(e));
 
         /// <summary>
@@ -187,6 +193,7 @@ namespace Scope.Core
             sdk.Initialize(flow.FindSequenceStepById(startStepID), StepNavigationManagement, new ScenarioUIVisibilityController(true, false),
                 new PropertyBindingLocator(), visibilityManager, User);
             sdk.StepLoadRequested += OnStepLoadRequested;
+            sdk.ProcedureFinished += OnProcedureFinished;
             sdk.SendJumpStepSync += (s, e) => SendJumpStepSync?.Invoke(s, e);
             sdk.SendForwardStepSync += (s, e) => SendForwardStepSync?.Invoke(s, e);
             sdk.SendBackStepSync += (s, e) => SendBackStepSync?.Invoke(s, e);
@@ -216,6 +223,7 @@ namespace Scope.Core
             if (sdk != null)
             {
                 sdk.StepLoadRequested -= OnStepLoadRequested;
+                sdk.ProcedureFinished -= OnProcedureFinished;
                 sdk.Deinitialize();
             }
             sdk = null;
