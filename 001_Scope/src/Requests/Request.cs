@@ -312,10 +312,10 @@ namespace Scope.Requests
                 if (e.TryGetInnerException<AuthenticationException>(
                         (ae) => TLS_ERROR_REGEX.IsMatch(ae.ToString()), out AuthenticationException _))
                 {
-                    // This retry does not pass outputStream, so a retried stream download is
-                    // buffered in memory and handled by HandleResponse instead.
+                    // This retry passes outputStream on, so a retried stream download still
+                    // goes to the caller's stream and is handled by HandleStream.
                     var result = await tlsRequestsRetryer.RetryAsync(()
-                        => this.InternalExecute(onProgress, authorized));
+                        => this.InternalExecute(onProgress, authorized, outputStream));
                     return result;
                 }
                 else
