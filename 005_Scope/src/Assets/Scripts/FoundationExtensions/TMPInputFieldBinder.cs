@@ -28,7 +28,7 @@ namespace Assets.Scripts.FoundationExtensions
         protected bool IsInit;
         protected float NextSound;
         /// <summary>
-        /// Last text known to both field and view model; Update compares against it to detect
+        /// Last text handled for the field; Update compares against it to detect
         /// typing.
         /// </summary>
         protected string oldText;
@@ -135,6 +135,10 @@ namespace Assets.Scripts.FoundationExtensions
                     if (!OnlySetValueOnEditEnd)
                     {
                         UpdateText(Target.text);
+                    }
+                    else
+                    {
+                        oldText = Target.text;
                     }
                 }
             }
