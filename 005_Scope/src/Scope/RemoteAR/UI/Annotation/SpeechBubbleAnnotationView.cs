@@ -116,9 +116,9 @@ namespace Scope.RemoteAR.UI.Annotation
         private void SetRotation()
         {
             var currentCamera = activeCameraProvider.ActiveCamera;
-            // Faces opposite to the camera's forward direction, so the text reads correctly
+            // Faces along the camera's forward direction, so the text reads correctly
             // instead of mirrored, and stays upright with the camera.
-            transform.rotation = Quaternion.LookRotation(-currentCamera.transform.forward, currentCamera.transform.up);
+            transform.rotation = Quaternion.LookRotation(currentCamera.transform.forward, currentCamera.transform.up);
         }
 
         private void FinishEditing(string str)
