@@ -141,9 +141,9 @@ namespace Scope
                 throw new System.NullReferenceException("User cannot be null");
             }
             EnsureUserCachePathExists(user);
-            // The file name is the tick count, so a new file is written beside the old one before
-            // the old one is removed. Two writes within the same tick would target the same name.
-            string relative_path = Path.Combine(user.Username.ToLower(), DateTime.Now.Ticks.ToString());
+            // The file name is the tick count plus a unique suffix, so a new file is written beside
+            // the old one before the old one is removed. Two writes within the same tick get distinct names.
+            string relative_path = Path.Combine(user.Username.ToLower(), DateTime.Now.Ticks.ToString() + "-" + Guid.NewGuid().ToString("N"));
             string filename = FileHelper.LibraryPath(relative_path);
             File.WriteBytes(filename, bytes);
             string key = GetTokenFreeKey(user.Username.ToLower(), uri);
@@ -167,7 +167,7 @@ namespace Scope
                 throw new System.NullReferenceException("User cannot be null");
             }
             EnsureUserCachePathExists(user);
-            string relative_path = Path.Combine(user.Username.ToLower(), DateTime.Now.Ticks.ToString());
+            string relative_path = Path.Combine(user.Username.ToLower(), DateTime.Now.Ticks.ToString() + "-" + Guid.NewGuid().ToString("N"));
             string filename = FileHelper.LibraryPath(relative_path);
             using (Stream writer = File.GetWriteStream(filename))
             {
