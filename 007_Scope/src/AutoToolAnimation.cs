@@ -175,6 +175,9 @@ namespace Scope
 		{
 			// Stores the group as sequence, step and group indices, since the reference itself is
 			// not published; the first match wins.
+			animGroup_seqIndex = -1;
+			animGroup_stepIndex = -1;
+			animGroup_groupIndex = -1;
 			for (int seqIndex=0; seqIndex<scopeFlowContext.Sequences.Count; seqIndex++)
 			{
 				for (int stepIndex=0; stepIndex<scopeFlowContext.Sequences[seqIndex].SequenceSteps.Count; stepIndex++)
@@ -200,6 +203,7 @@ namespace Scope
 		 void IWorkLinkPublishBehaviour<ScopeFlow>.AfterWorkLinkDeserialize(ScopeFlow scopeFlowContext)
 		 {
 			 // Throws if the flow's structure changed and a stored index is out of range.
+			 if (animGroup_seqIndex < 0) { animGroup = null; return; }
 			 animGroup = scopeFlowContext.Sequences[animGroup_seqIndex].SequenceSteps[animGroup_stepIndex].Groups[animGroup_groupIndex];
 		 }
 		 
