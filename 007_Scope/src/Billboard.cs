@@ -61,6 +61,11 @@ namespace Scope
 		{
 			if (BillboardOptions.Enabled)
 			{
+				if (!hasAppliedRotation || transform.localRotation != lastAppliedRotation)
+				{
+					baseLocalRotation = transform.localRotation;
+				}
+				baseRotation = (transform.parent != null ? transform.parent.rotation : Quaternion.identity) * baseLocalRotation;
 
 				if (BillboardOptions.ForceRotateAboutCenter)
 				{
@@ -87,6 +92,8 @@ namespace Scope
 				{
 					transform.rotation = GetBillboardRotation(transform.position);
 				}
+				lastAppliedRotation = transform.localRotation;
+				hasAppliedRotation = true;
 			}
 		}
 
@@ -137,9 +144,9 @@ namespace Scope
 			}
 			else
 			{
-				// Without the override, the current world rotation is composed in, so animated
+				// Without the override, the rotation last set outside the billboard is composed in, so animated
 				// rotations still show on top of the billboard.
-				return billboardRoation * FromContentSpaceEulers(BillboardOptions.OffsetRotation) * transform.rotation;
+				return billboardRoation * FromContentSpaceEulers(BillboardOptions.OffsetRotation) * baseRotation;
 			}
 
 		}
@@ -172,6 +179,14 @@ namespace Scope
 		private GameObject CenterPoint;
 
 		private Vector3 cachedCenterLocalPosition;
+
+		private Quaternion baseRotation = Quaternion.identity;
+
+		private Quaternion baseLocalRotation = Quaternion.identity;
+
+		private Quaternion lastAppliedRotation = Quaternion.identity;
+
+		private bool hasAppliedRotation;
 
 		private Vector3 GetCenter()
 		{
