@@ -110,6 +110,7 @@ public class Callout : MonoBehaviour
         textMesh.alignment = TextAlignment.Center;
         textMesh.fontSize = 48;
         textMesh.color = Color;
+        textMesh.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
 
         go.GetComponent<Renderer>().material = new Material(textMesh.font.material);
 

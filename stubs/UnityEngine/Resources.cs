@@ -41,6 +41,10 @@ namespace UnityEngine
         public static Object Load(string path) => Lookup(path);
         public static T Load<T>(string path) where T : Object => (T)As(Lookup(path), typeof(T));
 
+        /// <summary>The engine's built-in assets; of these only a font is made, with a text material.</summary>
+        public static T GetBuiltinResource<T>(string path) where T : Object =>
+            typeof(T) == typeof(Font) ? (T)(Object)new Font(path) { material = new Material(Shader.Find("GUI/Text Shader")) } : null;
+
         public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
             Object.LoadedSnapshot().OfType<T>().Where(o => !o.destroyed).ToArray();
 
