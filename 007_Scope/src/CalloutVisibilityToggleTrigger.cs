@@ -45,8 +45,11 @@ namespace Scope
 
         public void SetToggle(bool toggle)
         {
-            // Requires the callout to exist; a missing one yields a null target.
-            FindAndCacheTarget().Model.TriggerVisibilityOverride = toggle;
+            // A missing callout changes nothing; FindAndCacheTarget has already warned of it.
+            var target = FindAndCacheTarget();
+            if (target == null)
+                return;
+            target.Model.TriggerVisibilityOverride = toggle;
 
             // Force reload of current step so the visibility toggle will be processed              
             var prevStartTime = ScopeSDK.sdk.scopeFlow.CurrentStep.StartTime;
