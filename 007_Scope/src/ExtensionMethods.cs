@@ -155,7 +155,7 @@ namespace Scope
                 var meshFilter = renderer.GetComponent<MeshFilter>();
                 if (meshFilter == null) return false;
 
-                Bounds bounds = meshFilter.mesh.bounds;
+                Bounds bounds = meshFilter.sharedMesh != null ? meshFilter.sharedMesh.bounds : new Bounds();
                 // A mesh counts as flat when any axis is at most 0.00001.
                 return bounds.size.x <= 0.00001f || bounds.size.y <= 0.00001f || bounds.size.z <= 0.00001f;
             }
