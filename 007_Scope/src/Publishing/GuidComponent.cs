@@ -14,7 +14,8 @@ namespace Scope.Publishing
 				[HideInInspector]
 				[SerializeField]
 				byte[] internalGuid;
-				public Guid Guid => new Guid(internalGuid);
+				public Guid Guid => HasGuid ? new Guid(internalGuid) : Guid.Empty;
+				bool HasGuid => internalGuid != null && internalGuid.Length == 16;
 				public void SetGuid(Guid guid) {
 						internalGuid = guid.ToByteArray();
 				}
@@ -23,7 +24,7 @@ namespace Scope.Publishing
 				}
 
 				/// <summary>
-				/// An existing component keeps its GUID. Only a newly added one gets a fresh value.
+				/// An existing component keeps its GUID. Only a newly added one, or one without a GUID, gets a fresh value.
 				/// </summary>
 				public static Guid GetOrCreateGuid(GameObject gameObject)
 				{
@@ -31,18 +32,21 @@ namespace Scope.Publishing
 						if (myComponent == null)
 						{
 								myComponent = gameObject.AddComponent<GuidComponent>();
+						}
+						if (!myComponent.HasGuid)
+						{
 								myComponent.SetNewGuid();
 						}
 						return myComponent.Guid;
 				}
 
 				/// <summary>
-				/// FindObjectsOfTypeAll also searches inactive objects. The first match wins, and
-				/// null is returned when none matches.
+				/// FindObjectsOfTypeAll also searches inactive objects. Components without a GUID are
+				/// skipped, the first match wins, and null is returned when none matches.
 				/// </summary>
 				public static GameObject TryFind(Guid guid)
 				{
-						var component = Resources.FindObjectsOfTypeAll<GuidComponent>().Where(gc => gc.Guid == guid).FirstOrDefault();
+						var component = Resources.FindObjectsOfTypeAll<GuidComponent>().Where(gc => gc.HasGuid && gc.Guid == guid).FirstOrDefault();
 						return component?.gameObject;
 				}
 		}
