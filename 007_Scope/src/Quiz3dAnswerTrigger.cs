@@ -33,6 +33,7 @@ namespace Scope
         private Color defaultTitleBackgroundColor;
         private Color defaultTextColor;
         private Color defaultLineColor;
+        private CalloutView defaultColorsCallout;
 
         private Color alternateTitleBackgroundColor;
         private Color alternateTextColor;
@@ -53,11 +54,15 @@ namespace Scope
         {
             if (Callout != null)
             {
-                // The callout's current colors are captured as the default style, so later
+                // The callout's colors are captured once as the default style, so later
                 // restyling can always return to them.
-                defaultTitleBackgroundColor = Callout.Model.TitleBackgroundColor;
-                defaultTextColor = Callout.Model.TitleTextColor;
-                defaultLineColor = Callout.Model.LineColor;
+                if (defaultColorsCallout != Callout)
+                {
+                    defaultColorsCallout = Callout;
+                    defaultTitleBackgroundColor = Callout.Model.TitleBackgroundColor;
+                    defaultTextColor = Callout.Model.TitleTextColor;
+                    defaultLineColor = Callout.Model.LineColor;
+                }
 
                 // Alternate colors keep the hue and scale alpha to 40%, so an alpha of 1.0 becomes
                 // 0.4 and the callout looks faded.
