@@ -70,10 +70,10 @@ namespace Scope {
                 aspectRatio = new AspectRatio(Texture.width, Texture.height);
             }
 
-            // Writes only on a real change, to avoid extra transform updates. Scale is x = Height,
-            // y = Height, z = Height / ratio; e.g. Height 0.1 and ratio 2 give z 0.05.
-            if (transform.localScale.x != Height || transform.localScale.z != Height / aspectRatio.Ratio) {
-                transform.localScale = new Vector3(Height, Height, Height / aspectRatio.Ratio);
+            // Writes only on a real change, to avoid extra transform updates. Scale is x = Width,
+            // y = Height, z = Height; e.g. Height 0.1 and ratio 2 give x 0.2.
+            if (transform.localScale.x != Width || transform.localScale.z != Height) {
+                transform.localScale = new Vector3(Width, Height, Height);
             }
         }
 
