@@ -379,6 +379,10 @@ namespace Scope
                         _activeStepTypes = LegacyStepTypes.Where(stepType => stepType.Name == currentStepTypeName && stepType.transform.GetComponentInChildren<Text3DBinding>() == null);
                     }
                 }
+                else
+                {
+                    _activeStepTypes = null;
+                }
 
                 return _activeStepTypes;
             }
