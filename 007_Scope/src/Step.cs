@@ -585,6 +585,12 @@ namespace Scope
     {
       foreach (var anim in Animations) { anim.Deactivate(); }
       DeactivateConditionalVariables();
+      var arManager = ScopeSDK.sdk?.ARManager;
+      if (arManager != null)
+      {
+        arManager.OnTrackingFound -= SetVisibility;
+        arManager.VisibilityRefreshRequested -= OnVisibilityRefreshRequested;
+      }
       // Lists are cleared after each animation is deactivated so Animate does nothing until the
       // next Activate.
       Animations.Clear();
