@@ -483,11 +483,10 @@ namespace Scope.UI
         {
             var target = Model.Target;
 
-            // When parented to the target, the target's world position plus the offset is used as
-            // a local position.
+            // When parented to the target, the offset alone is used as the local position.
             if (transform.parent == target)
             {
-                transform.localPosition = target.position + Model.Offset;
+                transform.localPosition = Model.Offset;
             }
             else
             {
