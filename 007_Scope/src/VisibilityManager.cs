@@ -77,9 +77,8 @@ namespace Scope {
                 // Apply change in visibility to all assets on channels of the group
                 foreach (var asset in group.Channels.Select(c => c.scopeAsset)) {
                     // The first group to reach an asset always sets it; later groups only raise
-                    // it, and never if the asset overrides its parent's visibility. So an
-                    // overriding asset keeps whichever group visited it first, in list order.
-                    if (!lookup.ContainsKey(asset) || (ourVisibility.MoreVisible(lookup[asset]) && !asset.OverrideParentVisibility)) {
+                    // it, so the most visible group wins.
+                    if (!lookup.ContainsKey(asset) || ourVisibility.MoreVisible(lookup[asset])) {
                         lookup[asset] = ourVisibility;
                     }
                 }
