@@ -36,6 +36,7 @@ namespace Scope {
         public void UnregisterOutline(Transform target) {
             if (targetLookup.TryGetValue(target, out var outlineTransform)) {
                 // Destroy is deferred to the end of the frame, but the entry is removed at once.
+                outlineTransform.gameObject.SetActive(false);
                 Object.Destroy(outlineTransform.gameObject);
                 targetLookup.Remove(target);
             }
