@@ -23,10 +23,9 @@ namespace Scope.RemoteAR.SessionPlayback
         {
             this.stream = new StreamReader(stream);
             this.sessionArtifactDeserializer = sessionArtifactDeserializer;
-            Manifest = sessionArtifactDeserializer.DeserializeManifest(this.stream.ReadLine());
-            // Position of the underlying stream, which the reader may have buffered past the first
-            // line.
+            // Position of the underlying stream at the manifest line; Reset skips that line again.
             start = stream.Position;
+            Manifest = sessionArtifactDeserializer.DeserializeManifest(this.stream.ReadLine());
         }
 
         public bool MoveNext()
@@ -43,9 +42,11 @@ namespace Scope.RemoteAR.SessionPlayback
 
         public void Reset()
         {
-            // Only the base stream is moved; the StreamReader's buffer is not discarded, so reads
-            // after Reset may still return previously buffered text.
+            // The base stream is moved and the StreamReader's buffer is discarded, then the
+            // manifest line is skipped.
             stream.BaseStream.Position = start;
+            stream.DiscardBufferedData();
+            stream.ReadLine();
         }
 
         public void Dispose()
