@@ -123,9 +123,9 @@ namespace Scope.Core
                             {
                                 value = responseObject.ToObject(property.PropertyType, serializer);
                             }
-                            catch (InvalidCastException)
+                            catch (Exception e) when (e is InvalidCastException || e is JsonException || e is FormatException || e is OverflowException)
                             {
-                                // On a failed cast the property type's default is used: null for
+                                // On a failed conversion the property type's default is used: null for
                                 // reference types (left unset below) or zero for value types.
                                 value = GetDefault(property.PropertyType);
                             }
