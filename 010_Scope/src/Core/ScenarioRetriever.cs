@@ -63,7 +63,7 @@ namespace Scope.Core
 			// Its result is simply dropped.
 			if (tastWithTimeout == scenariosTask)
 			{
-				return scenariosTask.Result;
+				return await scenariosTask;
 			}
 			else
 			{

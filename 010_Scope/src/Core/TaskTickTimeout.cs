@@ -30,7 +30,7 @@ namespace Scope.Core
 
             if (await Task.WhenAny(task, timeoutTcs.Task) == task)
             {
-                return task.Result;
+                return await task;
             }
             else
             {
