@@ -63,7 +63,7 @@ namespace Scope.WebModels
         }
         
         /// <summary>
-        /// company_id is always written, as 0 when HasCompany is false.
+        /// company_id is always written, as null when HasCompany is false.
         /// </summary>
         public JObject GetJSON()
         {
@@ -75,7 +75,7 @@ namespace Scope.WebModels
                 { "agreed_updated_at", AgreedUpdatedAt },
                 { "title", Title },
                 { "body", Body },
-                { "company_id", CompanyId },
+                { "company_id", HasCompany ? (JToken) CompanyId : JValue.CreateNull() },
                 { "for_worklink", ForWorkLink },
                 { "for_rar", ForRar },
                 { "order", Order },
