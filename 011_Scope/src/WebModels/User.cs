@@ -94,7 +94,7 @@ namespace Scope.WebModels
             Name = (string)data["name"];
             PermaLink = new UserPermaLink(data["permalink"].Value<string>());
             // legacy support for bot detection
-            Guest |= Email.ToLower().EndsWith("@guest.demo.example");
+            Guest |= Email != null && Email.ToLower().EndsWith("@guest.demo.example");
            
             // Encryption and auth keys are optional and stay null when absent.
             if (data[ENCRYPTION_KEY_KEY] != null)
