@@ -214,7 +214,7 @@ namespace Scope.BundleLoader.Components
                 // Component arrays are keyed by the full type name string, such as
                 // "UnityEngine.Light".
                 JToken tokenForType = allComponents[x.ComponentType.ToString()];
-                if (tokenForType == null)
+                if (tokenForType == null || tokenForType.Type == JTokenType.Null)
                     return 0;
 
                 return tokenForType.Value<JArray>().Count();
