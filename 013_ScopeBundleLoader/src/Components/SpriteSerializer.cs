@@ -24,11 +24,11 @@ namespace Scope.BundleLoader.Components {
 
       Rect rect = (await deserializer.DeserializeJTokenToObject<Rect>(json["rect"])).Floored();
 
-      float width = texture.width;
-      float height = texture.height;
+      float width = rect.width;
+      float height = rect.height;
       Vector2 pivot = await deserializer.DeserializeJTokenToObject<Vector2>(json["pivot"]);
-      // Sprite.Create expects a pivot in 0..1 of the texture, so the stored pixel pivot is divided
-      // by the texture size.
+      // Sprite.Create expects a pivot in 0..1 of the sprite rect, so the stored pixel pivot is divided
+      // by the rect size.
       Vector2 noramlizedPivot = NormalizePivot(pivot, width, height);
 
       int pixelsPerUnit = json["pixelsPerUnit"].Value<int>();
@@ -41,7 +41,7 @@ namespace Scope.BundleLoader.Components {
     }
 
     /// <summary>
-    /// A 512x256 texture with pixel pivot (256, 64) gives (0.5, 0.25). A zero width or height
+    /// A 512x256 rect with pixel pivot (256, 64) gives (0.5, 0.25). A zero width or height
     /// yields infinity or NaN.
     /// </summary>
     private static Vector2 NormalizePivot(Vector2 pivot, float width, float height) {
