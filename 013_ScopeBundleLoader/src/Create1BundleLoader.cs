@@ -374,9 +374,8 @@ namespace Scope.BundleLoader
             Vector2[] uvArray = mesh.uv;
             for (int vertexIndex = 0; vertexIndex < uvArray.Length; ++vertexIndex)
             {
-                // This subtracts 1 from V rather than computing 1 - v. For example, v = 0.25
-                // becomes -0.75, which samples the same texel only under repeat wrapping.
-                uvArray[vertexIndex].y = uvArray[vertexIndex].y - 1.0f;
+                // This flips V by computing 1 - v. For example, v = 0.25 becomes 0.75.
+                uvArray[vertexIndex].y = 1.0f - uvArray[vertexIndex].y;
             }
             mesh.uv = uvArray;
             return mesh;
