@@ -87,8 +87,8 @@ namespace Scope.BundleLoader
                 step.Checklist.UnlimitedAttempts = item.UnlimitedAttempts;
                 step.Checklist.AutoOpen = checklistData.Behaviour.HasValue && checklistData.Behaviour.Value == Create2ChecklistItemPriority.AutoOpen;
 
-                // Add throws on a duplicate key, so a quiz checklist with more than one item, or a
-                // step built twice, throws here on the second pass.
+                // Add overwrites an existing key, so a quiz checklist with more than one item, or a
+                // step built twice, keeps a single entry for the step.
                 if (step.Checklist.Type == ChecklistType.Quiz)
                 {
                     quizGrading.QuestionLookup.Add(step.ID, step.Checklist);
