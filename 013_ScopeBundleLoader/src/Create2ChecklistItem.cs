@@ -75,7 +75,7 @@ namespace Scope.BundleLoader
                 {
                     Type = ToValue<Create2ChecklistItemType>(jObject, TYPE_KEY),
                     Description = ToValue<string>(jObject, DESCRIPTION_KEY),
-                    Priority = ToValue<Create2ChecklistItemPriority>(jObject, PRIORITY_KEY),
+                    Priority = ToValue<Create2ChecklistItemPriority?>(jObject, PRIORITY_KEY),
                     MustRespond = ToValue<bool>(jObject, MUSTRESPOND_KEY),
                     Attempts = ToValue<int>(jObject, ATTEMPTS_KEY, UNLIMITED_ATTEMPTS_VAL),
                     Weight = ToValue<int>(jObject, WEIGHT_KEY),
