@@ -70,10 +70,18 @@ namespace Scope.BundleLoader
         }
 
         /// <summary>
-        /// Throws NullReferenceException when lhs is null.
+        /// Two null operands compare equal; a single null operand compares unequal.
         /// </summary>
         public static bool operator ==(Create2QuizSettings lhs, ICreate2QuizSettings rhs)
         {
+            if (ReferenceEquals(lhs, null))
+            {
+                return ReferenceEquals(rhs, null);
+            }
+            if (ReferenceEquals(rhs, null))
+            {
+                return false;
+            }
             return lhs.Equals(rhs);
         }
 
