@@ -17,7 +17,7 @@ namespace Scope {
         }
 
         private void UnarchiveToDirectorySync(string path, string destinationPath, string password) {
-            using (var s = new FileStream(path, FileMode.Open)) {
+            using (var s = new FileStream(path, FileMode.Open, FileAccess.Read)) {
                 using (var zip = OpenAsZip(s, password)) {
                     var entries = zip.Entries.ToArray();
 
@@ -47,7 +47,7 @@ namespace Scope {
 
 
         public bool CheckForFileInArchive(string path, string filePattern, string password) {
-            using (var s = new FileStream(path, FileMode.Open)) {
+            using (var s = new FileStream(path, FileMode.Open, FileAccess.Read)) {
                 using (var zip = OpenAsZip(s, password)) {
                     foreach (var entry in zip) {
                         // Substring match, not an exact name or glob.

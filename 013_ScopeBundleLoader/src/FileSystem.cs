@@ -58,14 +58,24 @@ namespace Scope.BundleLoader
 		{
 			// FileMode.Open throws if the file does not exist; the finally block disposes the
 			// stream on every path, including a failed read.
-			FileStream stream = new FileStream(path, FileMode.Open);
+			FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
 			try
 			{
 				// the FileStream object has an asynchronous method on it, with which we can read bytes from file and save them to array
 				byte[] contents = new byte[stream.Length];
 				// The (int) cast limits this to files under 2 GB. A single ReadAsync may return
-				// fewer bytes than requested, and its return value is ignored here.
-				await stream.ReadAsync(contents, 0, (int)stream.Length);
+				// fewer bytes than requested, so reads repeat until the buffer is full or the stream ends.
+				int total = 0;
+				while (total < contents.Length)
+				{
+					int read = await stream.ReadAsync(contents, total, contents.Length - total);
+					if (read == 0)
+					{
+						Array.Resize(ref contents, total);
+						break;
+					}
+					total += read;
+				}
 
 				// Close and the Dispose in finally both end up disposing the stream; a second
 				// Dispose has no effect.
