@@ -13,15 +13,14 @@ namespace Scope.BundleLoader
         }
 
         /// <summary>
-        /// The light goes under the node's parent, not the node itself, and starts at the parent's
-        /// local origin.
+        /// The light goes under the node itself and starts at the node's local origin.
         /// </summary>
         public Light Build(IKHRLight khrLight, int nodeIndex)
         {
             Transform parentNode = context.GetTransformForIndex(nodeIndex);
 
             Light newLight = new GameObject().AddComponent<Light>();
-            newLight.transform.SetParent(parentNode.parent, false);
+            newLight.transform.SetParent(parentNode, false);
             // Flips the light by 180 degrees about X to turn glTF's light direction into Unity's
             // forward axis.
             newLight.transform.Rotate(Vector3.right, 180f);
@@ -37,9 +36,9 @@ namespace Scope.BundleLoader
             else if (khrLight.Type == KHRLight.LightType.Spot)
             {
                 newLight.type = LightType.Spot;
-                // Unity's spotAngle is in degrees. For example, the default 0.785 rad becomes 45
-                // degrees. A spot light with no "spot" object throws here.
-                newLight.spotAngle = Mathf.Rad2Deg * khrLight.Spot.OuterConeAngle;
+                // Unity's spotAngle is the full cone in degrees. For example, the default 0.785 rad
+                // half-angle becomes 90 degrees. A spot light with no "spot" object throws here.
+                newLight.spotAngle = 2f * Mathf.Rad2Deg * khrLight.Spot.OuterConeAngle;
             }
 
             newLight.name = $"KHRLight_{khrLight.Type}_{khrLight.Name}";
