@@ -35,6 +35,8 @@ namespace Scope.BundleLoader
             yield return coroutine.Run();
 
             Exception = coroutine.Exception;
+
+            Progress = 1;
         }
 
         /// <summary>
