@@ -23,6 +23,7 @@ namespace Scope.BundleLoader
 			public uint count;
 		}
 		private readonly Target target;
+		private bool disposed;
 
 		public T Value { get { return target.value; } }
 
@@ -71,7 +72,12 @@ namespace Scope.BundleLoader
 			lock (target)
 			{
 				// Only the call that brings the count to zero disposes the value. Disposing one
-				// reference twice still decrements twice.
+				// reference twice decrements only once.
+				if (disposed)
+				{
+					return;
+				}
+				disposed = true;
 				if(--target.count == 0)
 				{
 					Value.Dispose();
