@@ -35,11 +35,12 @@ namespace Scope.BundleLoader
 			var texture = await textureLoader.LoadTextureAsync(id, nonReadable: false);
 
 			if (texture == null) return null;
+			if (scenarioMediaCache.SpriteLookup.TryGetValue(id, out sprite)) return sprite;
 
 			// Covers the whole texture, with the pivot at its bottom-left corner.
 			sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
-			// Add throws if the id is already present, e.g. when two overlapping loads of one id
-			// both miss the cache before either finishes.
+			// An overlapping load of the same id may have cached a sprite while the texture loaded,
+			// so the cache is checked again above before Add.
 			scenarioMediaCache.SpriteLookup.Add(id, sprite);
 
 			return sprite;
