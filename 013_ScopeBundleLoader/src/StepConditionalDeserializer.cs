@@ -47,6 +47,7 @@ namespace Scope.BundleLoader
                     {
                         Debug.LogError($"Error deserializing step conditional data for step {idVariable?.Name}");
                         Debug.LogException(e);
+                        conditionalList.Clear();
                     }
 
                     // Steps with no conditions or an unparsed id are left out. Add throws on a
