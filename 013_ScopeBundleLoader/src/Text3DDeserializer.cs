@@ -28,7 +28,12 @@ namespace Scope.BundleLoader
 		private bool TryGetColorForHexValue(string hexValue, out Color color)
 		{
 			// Rewrites 0x to # so ColorUtility accepts it; example 0xff8800 becomes #FF8800. A
-			// missing color makes HexColor null and this call throws.
+			// missing color makes HexColor null and is reported as not parsed.
+			if (hexValue == null)
+			{
+				color = default;
+				return false;
+			}
 			var unityHex = hexValue.Replace("0x", "#").ToUpper();
 			return ColorUtility.TryParseHtmlString(unityHex, out color);
 		}
