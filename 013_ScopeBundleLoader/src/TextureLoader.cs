@@ -55,7 +55,12 @@ namespace Scope.BundleLoader
 					Debug.LogWarning($"Failed to load texture at path {imagePath}");
 				}
 				// Cached even when decoding failed, so later requests get the same texture rather
-				// than retrying. Dictionary Add throws on a duplicate id if two loads overlap.
+				// than retrying. If an overlapping load cached this id first, its texture is used.
+				if (scenarioMediaCache.TextureLookup.TryGetValue(id, out Texture2D cached))
+				{
+					UnityEngine.Object.Destroy(tex);
+					return cached;
+				}
 				scenarioMediaCache.TextureLookup.Add(id, tex);
 				return tex;
 			}
