@@ -56,8 +56,13 @@ namespace Scope.BundleLoader
 				// SetException inside Job makes this await throw, which leads to the catch and a
 				// null return.
 				var loadedTexture = await tcs.Task;
-				// Only successful loads are cached; a concurrent load of the same id makes Add
-				// throw and return null.
+				// Only successful loads are cached; if a concurrent load of the same id cached a
+				// texture first, that one is returned and this copy is destroyed.
+				if (scenarioMediaCache.TextureLookup.TryGetValue(id, out Texture2D cachedTexture))
+				{
+					UnityEngine.Object.Destroy(loadedTexture);
+					return cachedTexture;
+				}
 				scenarioMediaCache.TextureLookup.Add(id, loadedTexture);
 				return loadedTexture;
 			}
