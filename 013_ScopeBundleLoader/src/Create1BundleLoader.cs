@@ -354,6 +354,11 @@ namespace Scope.BundleLoader
         {
             for (int primitiveIndex = 0; primitiveIndex < gltfMesh.Primitives.Count; ++primitiveIndex)
             {
+                // A primitive without a material keeps the importer's default material.
+                if (gltfMesh.Primitives[primitiveIndex].Material == null)
+                {
+                    continue;
+                }
                 int materialIdForPrimitive = gltfMesh.Primitives[primitiveIndex].Material.Id;
                 Material material = await gltfSceneImporter.GetMaterialForIndexAsync(materialIdForPrimitive);
 

@@ -26,9 +26,8 @@ namespace Scope.BundleLoader
         }
 
         /// <summary>
-        /// Creates one controller and one selectable for every primitive of each listed node that
-        /// uses this material. A node with two matching primitives is added to the lookup twice,
-        /// and the lookup rejects duplicate keys.
+        /// Creates one controller and one selectable for each listed node that has a primitive
+        /// using this material. A node with several matching primitives is added to the lookup once.
         /// </summary>
         public async Task BuildVideoControllerForMaterial(IMaterialExtras materialProperties, IEnumerable<int> sceneNodes, IScopeSDK scopeSDK, IStepSelectableRegistry stepSelectableRegistry)
         {
@@ -55,7 +54,7 @@ namespace Scope.BundleLoader
                     {
                         foreach(var primitive in meshId.Value.Primitives)
                         {
-                            if(primitive.Material.Id == materialProperties.MaterialIndex)
+                            if(primitive.Material != null && primitive.Material.Id == materialProperties.MaterialIndex)
                             {
                                 var nodeTransform = context.GetTransformForIndex(node);
                                 var videoController = Create(nodeTransform, videoAbsoluteFilePath, material, scopeSDK);                            
@@ -63,6 +62,7 @@ namespace Scope.BundleLoader
 
                                 var selectable = BuildSelectable(node, videoController);
                                 stepSelectableRegistry.RegisterSelectableForNode(node, selectable);
+                                break;
                             }
                         }
                     }
