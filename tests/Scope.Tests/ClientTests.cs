@@ -64,6 +64,8 @@ namespace Scope.Tests
             Assert.False(string.IsNullOrEmpty(ok.Content.User.AuthToken));
             Assert.Equal(server.Url + "/files/logo.png", new User(ok.Content.User.GetUserJSON()).Companies[0].LogoURL);
 
+            Assert.Null((await new Login("bob", "bob-secret", Device).Execute()).Content.User.Email);
+
             var wrong = await new Login("ann", "not-it", Device).Execute();
             Assert.Null(wrong.Content);
             Assert.IsType<Login.IncorrectCredentials>(wrong.Error);

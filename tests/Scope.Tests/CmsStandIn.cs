@@ -12,7 +12,7 @@ using Newtonsoft.Json.Linq;
 namespace Scope.Tests
 {
     /// <summary>Starts the CMS stand-in in-process on a free loopback port, on a data folder made here:
-    /// two users of one company (with a logo image), two scenarios, the first with two versions of a bundle.</summary>
+    /// two users of one company (with a logo image; bob has no email), two scenarios, the first with two versions of a bundle.</summary>
     static class CmsStandIn
     {
         public static readonly byte[] Png = Convert.FromBase64String(
@@ -25,12 +25,12 @@ namespace Scope.Tests
             File.WriteAllBytes(Path.Combine(folder, "pump.bundle"), Guid.NewGuid().ToByteArray());
             JObject Content(int id, int version) => new JObject { ["id"] = id, ["version"] = version, ["sdk_version"] = "2." + version,
                 ["scene_name"] = "pump", ["published_at"] = $"2024-0{version}-01T09:00:00Z", ["bundles"] = new JArray(new JObject { ["id"] = id * 10, ["file"] = "pump.bundle" }) };
-            JObject User(int id, string name) => new JObject { ["id"] = id, ["username"] = name, ["password"] = name + "-secret", ["name"] = name,
-                ["email"] = name + "@acme.test", ["permalink"] = name + "-link", ["companies"] = new JArray(1) };
+            JObject User(int id, string name, string email) => new JObject { ["id"] = id, ["username"] = name, ["password"] = name + "-secret", ["name"] = name,
+                ["email"] = email, ["permalink"] = name + "-link", ["companies"] = new JArray(1) };
             File.WriteAllText(Path.Combine(folder, "cms.json"), new JObject
             {
                 ["companies"] = new JArray(new JObject { ["id"] = 1, ["name"] = "Acme & Co", ["permalink"] = "acme&co", ["uuid"] = Guid.NewGuid(), ["logo"] = "logo.png" }),
-                ["users"] = new JArray(User(1, "ann"), User(2, "bob")),
+                ["users"] = new JArray(User(1, "ann", "ann@acme.test"), User(2, "bob", null)),
                 ["scenarios"] = new JArray(
                     new JObject { ["id"] = 10, ["company_id"] = 1, ["name"] = "Pump service", ["contents"] = new JArray(Content(100, 1), Content(101, 2)) },
                     new JObject { ["id"] = 11, ["company_id"] = 1, ["name"] = "Valve check", ["contents"] = new JArray() }),

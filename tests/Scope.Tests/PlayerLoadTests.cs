@@ -85,6 +85,64 @@ namespace Scope.Tests
             Assert.Equal("Step 1", flow.CurrentStep.Name);
         }
 
+        /// <summary>
+        /// Plain data a publisher writes: a text without a colour (white), a mesh with a primitive
+        /// without a material beside two that show one video, an empty component list and a
+        /// primitive without a material in Create 1.
+        /// </summary>
+        [Theory]
+        [InlineData("text without colour")]
+        [InlineData("video mesh")]
+        [InlineData("create1")]
+        public void PlainBundleDataLoads(string kind)
+        {
+            var bundle = kind == "create1" ? BundleFile.Create1() : BundleFile.Create2(out _);
+            var primitives = (Newtonsoft.Json.Linq.JArray)bundle.Gltf["meshes"][0]["primitives"];
+            if (kind == "text without colour")
+                bundle.Gltf["nodes"][0]["extras"] = Newtonsoft.Json.Linq.JObject.Parse("{'text3d':{'text':'Hi'}}");
+            else if (kind == "video mesh")
+            {
+                ((Newtonsoft.Json.Linq.JArray)bundle.Gltf["materials"]).Add(Newtonsoft.Json.Linq.JObject.Parse("{'name':'Screen','extras':{'type':'video','asset':'vid1'}}"));
+                primitives.Insert(0, new Newtonsoft.Json.Linq.JObject { ["attributes"] = primitives[0]["attributes"] });
+                primitives[1]["material"] = 1;
+                primitives.Add(primitives[1].DeepClone());
+            }
+            else
+            {
+                bundle.Gltf["extensions"]["TELROLIN_worklink"]["sceneComponents"]["UnityEngine.Light"] = null;
+                primitives[0].Remove();
+                primitives.Add(new Newtonsoft.Json.Linq.JObject { ["attributes"] = new Newtonsoft.Json.Linq.JObject { ["POSITION"] = 0 } });
+            }
+            var path = bundle.Zip(folder, gltfName: kind == "create1" ? "scenario.gltf" : "scenario.glb");
+            using (var zip = new Ionic.Zip.ZipFile(path))
+            {
+                zip.AddEntry("vid1.mp4", new byte[1]);
+                zip.Save();
+            }
+
+            var player = Play(path, kind == "create1" ? "1.6.5" : "2.1.0");
+
+            Assert.True(player.LoadError == null, string.Join("\n", log));
+            if (kind == "text without colour")
+                Assert.Equal(Color.white, GameObject.Find("Bolt").GetComponentInChildren<TMPro.TextMeshPro>().color);
+            if (kind == "video mesh")
+                Assert.Single(GameObject.Find("Bolt").GetComponents<VideoPlaybackControllerSelectable>());
+        }
+
+        [Fact]
+        public void ABillboardKeepingItsOwnRotationStaysStill()
+        {
+            var bundle = BundleFile.Create2(out _);
+            bundle.Gltf["nodes"][0]["extras"] = Newtonsoft.Json.Linq.JObject.Parse("{'billboard':{'overrideRotationAnimations':false}}");
+            Play(bundle.Zip(folder), "2.1.0");
+            var bolt = GameObject.Find("Bolt").transform;
+
+            var rotation = bolt.rotation;
+            Frames(() => true);
+
+            Assert.True(rotation == bolt.rotation, $"{rotation} became {bolt.rotation}");
+        }
+
         [Fact]
         public void WithoutALicenceTheStartSaysSoAndLoadsNothing()
         {

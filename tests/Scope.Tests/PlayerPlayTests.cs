@@ -307,6 +307,7 @@ namespace Scope.Tests
                 return group;
             }
             var manager = new VisibilityManager();
+            assets[1].OverrideParentVisibility = true;
             manager.Activate(new List<Group> { Group(ShowMode.Hidden, parent, loose), Group(ShowMode.Ghosted, loose), Group(ShowMode.Default, parent) }, assets);
             manager.SetVisibilityAndModality(Modality.Device);
             Assert.Equal(new[] { Visibility.Hidden, Visibility.Ghosted, Visibility.Hidden }, assets.Select(a => a.Visibility).ToArray());
