@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Scope.Tests
 {
-    /// <summary>Jobs C1-C10: the client layer against the CMS stand-in (started per test on a free loopback port).</summary>
+    /// <summary>The client layer against the CMS stand-in (started per test on a free loopback port).</summary>
     [Collection("Engine")]
     public class ClientTests : IDisposable
     {
@@ -56,7 +56,7 @@ namespace Scope.Tests
             new User(new JObject { ["id"] = 1, ["username"] = name, ["email"] = name + "@acme.test", ["guest"] = false, ["permalink"] = name });
 
         [Fact]
-        public async Task C1_SignsInByPasswordOrToken()
+        public async Task SignsInByPasswordOrToken()
         {
             var ok = await new Login("ann", "ann-secret", Device).Execute();
             Assert.Null(ok.Error);
@@ -77,7 +77,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C2_ListsScenariosAndVersionsAndKeepsThemForOffline()
+        public async Task ListsScenariosAndVersionsAndKeepsThemForOffline()
         {
             User user = await SignIn();
             var scenarios = (await new ScenariosLoader(user).Execute()).Content.ToList();
@@ -96,7 +96,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C3_DownloadsBundleAndImageIntoTheCache()
+        public async Task DownloadsBundleAndImageIntoTheCache()
         {
             User user = await SignIn();
             string url = server.Url + "/files/pump.bundle";
@@ -111,7 +111,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C4_UploadsPhotoOrReturnsTheUploadError()
+        public async Task UploadsPhotoOrReturnsTheUploadError()
         {
             User user = await SignIn();
             var upload = await new PhotoUpload(user, CmsStandIn.Png, "shot.png", user.CurrentCompany).Execute();
@@ -123,7 +123,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C5_CreatesSessionsAndPostsAndDownloadsTheirEvents()
+        public async Task CreatesSessionsAndPostsAndDownloadsTheirEvents()
         {
             User user = await SignIn();
             Scenario pump = (await new ScenariosLoader(user).Execute()).Content.First();
@@ -154,7 +154,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C6_UploadsSequenceSchemaAndReadsCountAndApplicationInfo()
+        public async Task UploadsSequenceSchemaAndReadsCountAndApplicationInfo()
         {
             User user = await SignIn();
             var schema = new JObject { ["sequences"] = new JArray(new JObject { ["name"] = "Setup" }, new JObject { ["name"] = "Service" }) };
@@ -165,7 +165,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C7_LicenceIsRefusedByTheServerAndABadFileIsRejected()
+        public async Task LicenceIsRefusedByTheServerAndABadFileIsRejected()
         {
             User user = await SignIn();
             var refused = await Assert.ThrowsAsync<Exception>(() => License.DownloadLicense(user));
@@ -181,7 +181,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C8_ReadsTheDeviceLocation()
+        public async Task ReadsTheDeviceLocation()
         {
             LocationService.DeviceFix = new LocationInfo(52.52f, 13.4f, 30, 5, 5, 0);
             var fix = await new LocationData().Execute();
@@ -191,7 +191,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C9_ReportsALoggedExceptionUnlessTheServerIsOnPremises()
+        public async Task ReportsALoggedExceptionUnlessTheServerIsOnPremises()
         {
             ILogHandler previous = UnityEngine.Debug.unityLogger.logHandler;
             string host = Environment.GetEnvironmentVariable("AIRBRAKE_HOST");
@@ -216,7 +216,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task C10_CachesDocumentsBytesAndStreamsPerUserWithVersions()
+        public async Task CachesDocumentsBytesAndStreamsPerUserWithVersions()
         {
             User ann = Offline("ann"), bob = Offline("bob");
             Cache.CacheDocument(ann, "doc", new JObject { ["a"] = 1 });

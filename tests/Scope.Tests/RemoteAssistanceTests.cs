@@ -39,7 +39,7 @@ namespace Scope.Tests
             Directory.Delete(folder, true);
         }
 
-        // ---- N1 ----
+        // ---- Sockets ----
 
         [Fact]
         public void UdpDatagramsAreReadByTheNetworkReaderAndAnswered()
@@ -126,7 +126,7 @@ namespace Scope.Tests
             Assert.Equal("[fe80::1]:7", v6.ToString());
         }
 
-        // ---- N2 ----
+        // ---- Peer tokens ----
 
         [Fact]
         public void PeerTokenCarriesTheLocalIdentityIntoTheCallSessions()
@@ -224,7 +224,7 @@ namespace Scope.Tests
             Assert.Equal(9, token.CurrentCompanyID);
         }
 
-        // ---- N3 ----
+        // ---- Recorded sessions ----
 
         [Fact]
         public void RecordedSessionRendersWithTheAnnotationsAsRecorded()
@@ -262,7 +262,7 @@ namespace Scope.Tests
             ProjectionMatrix = Matrix4x4.Perspective(60, 4f / 3, 0.1f, 100), ImageTexCords = QuadTexcoords.Default
         };
 
-        // ---- N4 ----
+        // ---- User settings ----
 
         [Fact]
         public void UserSettingsAreStoredEncryptedForEachUser()
@@ -307,7 +307,7 @@ namespace Scope.Tests
             Assert.Equal("6", cipher.Decrypt(PlayerPrefs.GetString("cms.test_alice_Count".ToMD5()), SecureUserStorage.FALLBACK_ENCRYPTION_KEY));
         }
 
-        // ---- N5 ----
+        // ---- PlayerPrefs from other threads ----
 
         [Fact]
         public void PlayerPrefsCallsFromOtherThreadsRunOnTheMainTick()
@@ -335,7 +335,7 @@ namespace Scope.Tests
             Assert.True(prefs.HasKey("n5"));
         }
 
-        // ---- N6 ----
+        // ---- Versions ----
 
         [Fact]
         public void VersionsParseCompareAndCheckCompatibility()

@@ -27,7 +27,7 @@ using Xunit;
 
 namespace Scope.Tests
 {
-    /// <summary>Jobs H1-H9: the services and helpers of 010 and 009, with their collaborators handed in.</summary>
+    /// <summary>The services and helpers, with their collaborators handed in.</summary>
     [Collection("Engine")]
     public class ServicesTests : IDisposable
     {
@@ -91,7 +91,7 @@ namespace Scope.Tests
             service.Raise(c => c.OnContactPresence += null, new ContactEventArgs(contact));
 
         [Fact]
-        public void H1_FindsTheContactOnceItIsOnline()
+        public void FindsTheContactOnceItIsOnline()
         {
             var ticks = new Ticks();
             bool refreshing = true;
@@ -116,7 +116,7 @@ namespace Scope.Tests
         [InlineData("no presence arrives", 30, typeof(ContactTimeoutException))]
         [InlineData("stays offline", 60, typeof(ContactPresenceTimeoutException))]
         [InlineData("stays in background", 60, null)]
-        public void H1_EachWaitEndsInItsOwnError(string situation, int seconds, Type error)
+        public void EachWaitEndsInItsOwnError(string situation, int seconds, Type error)
         {
             var ticks = new Ticks();
             var bob = new Contact("bob", situation == "stays in background" ? ContactPresence.Background : ContactPresence.Offline);
@@ -137,7 +137,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H1_ASecondEventBeforeTheWaiterResumesIsIgnored()
+        public void ASecondEventBeforeTheWaiterResumesIsIgnored()
         {
             var ticks = new Ticks();
             bool refreshing = true;
@@ -169,7 +169,7 @@ namespace Scope.Tests
         static Scenario Described(int id, string name) => new Scenario { Id = id, Name = name };
 
         [Fact]
-        public async Task H2_FindsAScenarioOnlineLocallyOrAsABundle()
+        public async Task FindsAScenarioOnlineLocallyOrAsABundle()
         {
             var provider = new Mock<IWorkLinkScenarioProvider>();
             provider.Setup(p => p.GetOnlineScenarios(false)).ReturnsAsync(new List<IScenarioDescription> { Described(1, "online pump") });
@@ -231,7 +231,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H3_PermitsWithALicenceKeyOfItsTypeForTheCompanyAndPeer()
+        public void PermitsWithALicenceKeyOfItsTypeForTheCompanyAndPeer()
         {
             var p = new Permissions("wl_author");
             int updates = 0;
@@ -261,7 +261,7 @@ namespace Scope.Tests
         [InlineData("wl_author", true, false, false, false, false, false, false, false)]
         [InlineData("wl_author", true, true, true, false, true, true, false, false)]
         [InlineData("wl_author", true, true, false, true, true, false, true, false)]
-        public void H3_LicenceTypeToggleAndPlatformDecide(string type, bool toggle, bool platform, bool serverless, bool demo,
+        public void LicenceTypeToggleAndPlatformDecide(string type, bool toggle, bool platform, bool serverless, bool demo,
             bool workLink, bool local, bool online, bool remoteAR)
         {
             var p = new Permissions(type, toggle, platform, serverless, demo);
@@ -270,7 +270,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H4_RecalculatesAndPublishesCapabilitiesForACallSession()
+        public void RecalculatesAndPublishesCapabilitiesForACallSession()
         {
             var device = Mock.Of<IDeviceCapabilitiesProvider>(p => p.Get.SupportsCameraSwap == true);
             IsSupportedCalculation inCall = (platform, caps, call) => call != null && call.ContactARPlatform != PlatformType.NONE;
@@ -294,7 +294,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task H5_ChaosConfigMakesTheChosenLoadingStepsFail()
+        public async Task ChaosConfigMakesTheChosenLoadingStepsFail()
         {
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "chaos.config"), @"{""Configs"":[
                 {""Mode"":""BeforeStepAction"",""StepDescriptionRegex"":""Reading""},
@@ -334,7 +334,7 @@ namespace Scope.Tests
         [Theory]
         [InlineData(null)]
         [InlineData("not json")]
-        public async Task H5_WithoutAReadableConfigTheDefaultsApply(string config)
+        public async Task WithoutAReadableConfigTheDefaultsApply(string config)
         {
             if (config != null) File.WriteAllText(Path.Combine(Application.persistentDataPath, "chaos.config"), config);
             var loader = new Mock<IScenarioLoader>();
@@ -351,7 +351,7 @@ namespace Scope.Tests
             new ScenarioAttachment(Path.GetFileName(path), path, path, step, size);
 
         [Fact]
-        public async Task H6_ListsAStepsAttachmentsGivesThumbnailsAndLaunchesOne()
+        public async Task ListsAStepsAttachmentsGivesThumbnailsAndLaunchesOne()
         {
             int currentStep = 1;
             var sdk = new Mock<IScopeSDK>();
@@ -393,7 +393,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public async Task H6_ADeclinedWarningOpensNothing()
+        public async Task ADeclinedWarningOpensNothing()
         {
             var viewer = new Mock<IFileViewer>();
             var warning = Mock.Of<ILeavingAppWarningProvider>(w => w.ShowWarning() == Task.FromResult(LeavingAppWarningResult.Cancel));
@@ -409,7 +409,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H7_DashboardDescribesUserServersScenarioAndCall()
+        public void DashboardDescribesUserServersScenarioAndCall()
         {
             var user = Mock.Of<IUser>(u => u.Username == "ann" && u.ID == 7 && u.PermaLink == new UserPermaLink("ann-7") && u.CurrentCompany.Name == "Acme");
             var loader = new Mock<IScenarioLoader>();
@@ -441,14 +441,14 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H8_FeatureToggleReadsTheShippedConfigAsset()
+        public void FeatureToggleReadsTheShippedConfigAsset()
         {
             Assert.Equal("Could not find feature toggle config!", Assert.Throws<Exception>(() => new FeatureToggleService()).Message);
             Resources.Register("FeatureToggleConfig", ScriptableObject.CreateInstance<FeatureToggleConfig>());
             Assert.True(new FeatureToggleService().WorkLinkAllowed);
         }
         [Fact]
-        public void H9_PriorityQueueServesByPriorityThenArrival()
+        public void PriorityQueueServesByPriorityThenArrival()
         {
             var queue = new UpdateablePriorityQueue<string>();
             queue.Enqueue("a", QueuePriority.Low);
@@ -468,7 +468,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H9_MutuallyExclusiveCollectionKeepsOneSelection()
+        public void MutuallyExclusiveCollectionKeepsOneSelection()
         {
             var items = new MutuallyExclusiveCollection<string>();
             var events = new List<string>();
@@ -488,7 +488,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H9_SmallValueHelpers()
+        public void SmallValueHelpers()
         {
             var flag = new SharedFlag();
             flag.SetTrue();
@@ -516,7 +516,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H9_NestedJsonConverterReadsPathsUnderTheRoot()
+        public void NestedJsonConverterReadsPathsUnderTheRoot()
         {
             var read = JsonConvert.DeserializeObject<Nested>(@"{""Data"":{""User"":{""name"":""Ann"",""age"":7},""ids"":[1,2]}}", new NestedJsonConverter<Nested>());
 
@@ -525,7 +525,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H9_VideoQuadFillsTheCameraView()
+        public void VideoQuadFillsTheCameraView()
         {
             var projection = Matrix4x4.Perspective(90, 2, 0.1f, 100);
 
@@ -540,7 +540,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H9_ContentSpaceConverterFollowsTheContentTransform()
+        public void ContentSpaceConverterFollowsTheContentTransform()
         {
             var content = new GameObject("content").transform;
             content.position = new Vector3(1, 2, 3);
@@ -560,7 +560,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H9_StringUtilsMatchAndCase()
+        public void StringUtilsMatchAndCase()
         {
             Assert.True(StringUtils.IsMatch(" Pump Housing ", "pump"));
             Assert.True(StringUtils.IsMatch("cat", "cut", out var score));
@@ -574,7 +574,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H9_FileUtilsZipChunkAndCopy()
+        public void FileUtilsZipChunkAndCopy()
         {
             var source = Directory.CreateDirectory(Path.Combine(folder, "src")).FullName;
             File.WriteAllText(Path.Combine(source, "a.txt"), "alpha");
@@ -605,7 +605,7 @@ namespace Scope.Tests
         class Runner : MonoBehaviour { }
 
         [Fact]
-        public void H9_CoroutineUtilsAndProgressFakerRunInThePlayerLoop()
+        public void CoroutineUtilsAndProgressFakerRunInThePlayerLoop()
         {
             IEnumerator Failing() { yield return null; throw new InvalidOperationException("inner"); }
             IEnumerator Outer() { yield return null; yield return Failing(); }

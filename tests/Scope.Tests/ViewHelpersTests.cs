@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Scope.Tests
 {
-    /// <summary>Job H10: 005's hosted view helpers on objects built as the scene would hold them.</summary>
+    /// <summary>The hosted view helpers on objects built as the scene would hold them.</summary>
     [Collection("Engine")]
     public class ViewHelpersTests : IDisposable
     {
@@ -49,7 +49,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H10_TextMeshProBinderFollowsItsViewModelAndTheSizerItsLength()
+        public void TextMeshProBinderFollowsItsViewModelAndTheSizerItsLength()
         {
             var (root, child) = View();
             var text = child.AddComponent<TextMeshPro>();
@@ -72,7 +72,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H10_TMPInputFieldBinderTwoWay()
+        public void TMPInputFieldBinderTwoWay()
         {
             var (root, child) = View();
             var binder = child.AddComponent<TMPInputFieldBinder>();
@@ -100,7 +100,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H10_LookAtCameraTurnsAboutItsUpAxisOnEachTick()
+        public void LookAtCameraTurnsAboutItsUpAxisOnEachTick()
         {
             var camera = new GameObject("camera").AddComponent<Camera>();
             camera.transform.position = new Vector3(10, 5, 0);
@@ -120,7 +120,7 @@ namespace Scope.Tests
         }
 
         [Fact]
-        public void H10_GenericViewBuilderInstantiatesThePrefabNamedAfterTheView()
+        public void GenericViewBuilderInstantiatesThePrefabNamedAfterTheView()
         {
             var prefab = new GameObject("LineAnnotationView");
             Resources.Register("UI/Prefabs/LineAnnotationView", prefab);
