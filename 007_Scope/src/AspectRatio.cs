@@ -68,7 +68,7 @@ namespace Scope
 
 		public override string ToString()
 		{
-			return string.Format("{0}:{1}", (object)this.Width, (object)this.Height);
+			return string.Format("{0}:{1}", this.Width, this.Height);
 		}
 
 		private void ResetRatio()

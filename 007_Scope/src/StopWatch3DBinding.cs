@@ -63,7 +63,7 @@ namespace Scope
 
 		double GetHours()
 		{
-			double hours = (double)ElapsedTime.Hours;
+			double hours = ElapsedTime.Hours;
 			// A '.' in the placeholder's format adds the smaller units as a fraction; 1h 30m gives
 			// 1.5 hours.
 			if (HasFractionalTime(TimeQuantity.Hours))
@@ -77,7 +77,7 @@ namespace Scope
 
 		double GetMinutes()
 		{
-			double minutes = (double)ElapsedTime.Minutes;
+			double minutes = ElapsedTime.Minutes;
 			if (HasFractionalTime(TimeQuantity.Minutes))
 			{
 				minutes = minutes + (ElapsedTime.Seconds / (double)secondsPerMinute) + (ElapsedTime.Milliseconds / ((double)secondsPerMinute * millisPerSecond));
@@ -87,7 +87,7 @@ namespace Scope
 
 		double GetSeconds()
 		{
-			double seconds = (double)ElapsedTime.Seconds;
+			double seconds = ElapsedTime.Seconds;
 			if (HasFractionalTime(TimeQuantity.Seconds))
 			{
 				seconds = seconds + ((double)ElapsedTime.Milliseconds / millisPerSecond);

@@ -115,7 +115,6 @@ namespace Scope.BundleLoader
                 (GLTF.Schema.CameraId, NodeId) result = FindInteractiveModeCameraFromNode(scene.Nodes[i], idToExtras);
 
                 GLTF.Schema.CameraId camId = result.Item1;
-                NodeId nodeId = result.Item2;
 
                 if (camId != null)
                 {

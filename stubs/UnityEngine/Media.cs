@@ -123,7 +123,7 @@ namespace UnityEngine
                 {
                     float f = b.curve.Evaluate(time);
                     var parts = b.property.Split('.');
-                    if (parts.Length == 1) value = valueType == typeof(bool) ? (object)(f > 0.5f) : Convert.ChangeType(f, valueType);
+                    if (parts.Length == 1) value = valueType == typeof(bool) ? f > 0.5f : Convert.ChangeType(f, valueType);
                     else valueType.GetField(parts[1])?.SetValue(value, f);
                 }
                 if (value is Quaternion q)

@@ -56,7 +56,7 @@ namespace Scope.Requests
 
 
         IEnumerable<IArContentDescription> ParseResponse(JObject response) {
-            JToken bundlesToks = response["included"] as JToken;
+            JToken bundlesToks = response["included"];
             JArray bundlesArray;
             if(bundlesToks != null) {
                 bundlesArray = bundlesToks.Value<JArray>();
@@ -65,7 +65,7 @@ namespace Scope.Requests
                     Bundles.Add(new ArBundle(tok));
                 }
             }
-            JToken dataArray = response["data"] as JToken;
+            JToken dataArray = response["data"];
             if(dataArray != null) {
                 List<Core.IArContentDescription> arContents = new List<Core.IArContentDescription>();
                 JArray jsonArray = dataArray.Value<JArray>();

@@ -403,7 +403,7 @@ namespace Scope.UI
                 currentCanvasHeight += totalHeight;
             }
 
-            return ((int)Mathf.CeilToInt(currentCanvasWidth), (int)Mathf.CeilToInt(currentCanvasHeight));
+            return (Mathf.CeilToInt(currentCanvasWidth), Mathf.CeilToInt(currentCanvasHeight));
         }
 
         #region UI Update

@@ -11,9 +11,9 @@ namespace Scope.RemoteAR
         public const string AppName = "WorkLink";
 
         /// <summary>
-        /// Must match the Current constants below, which nothing here keeps in step.
+        /// Made of the Current constants below.
         /// </summary>
-        public static Version Current = new Version(2, 12, 72, 1);
+        public static Version Current = new Version(CurrentMajorVersion, CurrentMinorVersion, CurrentMaintenanceVersion, CurrentRevisionNumber);
         
         private const int CurrentMajorVersion = 2;
         private const int CurrentMinorVersion = 12;
