@@ -1,14 +1,34 @@
 using UnityEngine;
 
-/// <summary>
-/// A ghost overlay for one renderer, with an alpha that can be set.
-/// </summary>
-public interface IGhostEffectRenderer
+namespace Scope
 {
-    void Enable();
-    void Disable();
+    /// <summary>
+    /// Contains the Materials that comprise a Ghosted effect.
+    /// </summary>
+    public interface IGhostEffectRenderer
+    {
+        /// <summary>
+        /// Sets the transparency of all Materials making up the Ghost effect.
+        /// </summary>
+        /// 
+        /// <param name="alpha">
+        /// The amount of transparency to give each Material.
+        /// </param>
+        void SetAlpha(float alpha);
 
-    void SetAlpha(float alpha);
+        /// <summary>
+        /// Gets the set of Materials making up the Ghost effect.
+        /// </summary>
+        Material[] GhostMaterials { get; }
 
-    Material[] GhostMaterials { get; }
+        /// <summary>
+        /// Enables the Ghost effect for the parent GameObject.
+        /// </summary>
+        void Enable();
+
+        /// <summary>
+        /// Disables the Ghost effect for the parent GameObject.
+        /// </summary>
+        void Disable();
+    }
 }
