@@ -238,19 +238,19 @@ namespace Scope.BundleLoader.Components
                         var componentForNode = JArrayOfAllComponentsOfType[j];
                         int node = componentForNode["_node"].ToObject<int>();
                         GameObject go = importer.GetTransformForIndex(node).gameObject;
-                        var jComp = go.GetComponent(serializer.ComponentType);
+                        var component = go.GetComponent(serializer.ComponentType);
 
                         // The existing component is reused only for the first entry on a node;
                         // later entries add another instance.
-                        if (jComp == null || nodesWithComponentAlreadyAdded.Contains(node))
+                        if (component == null || nodesWithComponentAlreadyAdded.Contains(node))
                         {
-                            jComp = go.AddComponent(serializer.ComponentType);
+                            component = go.AddComponent(serializer.ComponentType);
                         }
 
                         // AddComponent can return null, for example when the component cannot be
                         // added to that object; the entry is logged and skipped, but it still
                         // counts toward progress.
-                        if (jComp == null)
+                        if (component == null)
                         {
                             Debug.LogErrorFormat("Failed to deserialize component of type {0}, on node {1}, with name {2}", serializer.ComponentType.ToString(), node.ToString(), go.name);
                             continue;
@@ -259,7 +259,7 @@ namespace Scope.BundleLoader.Components
                         ScopeBundleErrorMessage error = null;
                         // The task is started here and then polled by the caller's frame loop, not
                         // awaited.
-                        var deserializeTask = serializer.DeserializeAsync(jComp, (JObject)componentForNode);
+                        var deserializeTask = serializer.DeserializeAsync(component, (JObject)componentForNode);
 
                         //We want to distribute the serialization across multiple frames. 
                         float progressPercentage = count / (float)totalItemsToDeserialize;
