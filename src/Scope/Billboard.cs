@@ -144,8 +144,8 @@ namespace Scope
 			}
 			else
 			{
-				// Without the override, the rotation last set outside the billboard is composed in, so animated
-				// rotations still show on top of the billboard.
+				// Without the override, the rotation last set outside the billboard is composed in, so
+				// animated rotations still show on top of the billboard.
 				return billboardRoation * FromContentSpaceEulers(BillboardOptions.OffsetRotation) * baseRotation;
 			}
 

@@ -142,7 +142,8 @@ namespace Scope
             }
             EnsureUserCachePathExists(user);
             // The file name is the tick count plus a unique suffix, so a new file is written beside
-            // the old one before the old one is removed. Two writes within the same tick get distinct names.
+            // the old one before the old one is removed, and two writes within one tick get distinct
+            // names.
             string relative_path = Path.Combine(user.Username.ToLower(), DateTime.Now.Ticks.ToString() + "-" + Guid.NewGuid().ToString("N"));
             string filename = FileHelper.LibraryPath(relative_path);
             File.WriteBytes(filename, bytes);

@@ -114,11 +114,12 @@ namespace Scope.Tests
                 primitives.Add(new Newtonsoft.Json.Linq.JObject { ["attributes"] = new Newtonsoft.Json.Linq.JObject { ["POSITION"] = 0 } });
             }
             var path = bundle.Zip(folder, gltfName: kind == "create1" ? "scenario.gltf" : "scenario.glb");
-            using (var zip = new Ionic.Zip.ZipFile(path))
-            {
-                zip.AddEntry("vid1.mp4", new byte[1]);
-                zip.Save();
-            }
+            if (kind == "video mesh")
+                using (var zip = new Ionic.Zip.ZipFile(path))
+                {
+                    zip.AddEntry("vid1.mp4", new byte[1]);
+                    zip.Save();
+                }
 
             var player = Play(path, kind == "create1" ? "1.6.5" : "2.1.0");
 

@@ -24,7 +24,8 @@ namespace Scope.Publishing
 				}
 
 				/// <summary>
-				/// An existing component keeps its GUID. Only a newly added one, or one without a GUID, gets a fresh value.
+				/// An existing component keeps its GUID. Only a newly added one, or one without a GUID,
+				/// gets a fresh value.
 				/// </summary>
 				public static Guid GetOrCreateGuid(GameObject gameObject)
 				{
