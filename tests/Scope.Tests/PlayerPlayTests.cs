@@ -27,7 +27,7 @@ namespace Scope.Tests
         /// <summary>
         /// A Create 2 work instruction (data version 7): S1 ("Step 1", "Step 2") then S2 ("Step 3",
         /// "Step 4"). Step 1 moves "Base" by 2 along x and fades its child "Bolt" over 2 s, has
-        /// "Lever" that toggles Bolt hidden, and a screen UI with an OK button; Step 2 jumps to
+        /// "Lever" that toggles Bolt hidden (beside a trigger without a type), and a screen UI with an OK button; Step 2 jumps to
         /// Step 4 when #temp &gt; 50; Step 3 holds a quiz item.
         /// </summary>
         public static BundleFile PlayBundle(out Guid[] steps)
@@ -38,7 +38,7 @@ namespace Scope.Tests
             var st = steps = Enumerable.Range(0, 4).Select(_ => Guid.NewGuid()).ToArray();
             int bolt = b.Node("Bolt", mesh: true), baseNode = b.Node("Base", new[] { 1f, 2f, 3f }, true, null, bolt);
             var toggle = new JObject { ["type"] = "visibilityToggle", ["targetObject"] = bolt, ["targetObjectVisibility"] = 0 };
-            b.Scene(baseNode, b.Node("Lever", mesh: true, extras: new JObject { ["triggers"] = new JArray(toggle) }));
+            b.Scene(baseNode, b.Node("Lever", mesh: true, extras: new JObject { ["triggers"] = new JArray(new JObject { ["targetObject"] = bolt }, toggle) }));
             foreach (var name in new[] { "Arm", "Cover", "Lid" })
                 b.Scene(b.Node(name, mesh: true));
             JObject Seq(string name, Guid next, Guid first) => new JObject { ["name"] = name, ["next"] = next == Guid.Empty ? null : next.ToString(), ["trackersStep"] = first.ToString() };

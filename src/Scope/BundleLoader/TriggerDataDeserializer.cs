@@ -17,8 +17,7 @@ namespace Scope.BundleLoader
             {
                 var triggers = new List<TriggerData>();
 
-                // If the body is not an array, or a key check below throws, the whole node yields
-                // no triggers at all.
+                // If the body is not an array, the whole node yields no triggers at all.
                 foreach (var token in extraBody.Value<JArray>())
                 {
                     if (TryDeserializeTriggerData(token, nodeIndex, out var trigger))
@@ -70,13 +69,13 @@ namespace Scope.BundleLoader
             {
                 return false;
             }
-            if (IsTokenPartiallyAuthored(token))
-            {
-                return false;
-            }
-
             try
             {
+                if (IsTokenPartiallyAuthored(token))
+                {
+                    return false;
+                }
+
                 trigger = token.ToObject<TriggerData>();
                 trigger.NodeIndex = nodeIndex;
                 return true;
