@@ -77,8 +77,8 @@ namespace Scope
       sequenceLinks.Clear();
       foreach(var kvp in sequenceLinks_byIndex)
       {
-        // An index that is out of range, including -1, throws here.
-        sequenceLinks.Add(kvp.Key, scopeFlow.Sequences[kvp.Value]);
+        // -1 (a destination that was missing from the list) comes back as a link to nowhere.
+        sequenceLinks.Add(kvp.Key, kvp.Value < 0 ? null : scopeFlow.Sequences[kvp.Value]);
       }
     }
 

@@ -87,12 +87,14 @@ namespace Scope.Tests
 
         /// <summary>
         /// Plain data a publisher writes: a text without a colour (white), a mesh with a primitive
-        /// without a material beside two that show one video, an empty component list and a
-        /// primitive without a material in Create 1.
+        /// without a material beside two that show one video, a point light without a range
+        /// (unlimited), an empty component list, a primitive without a material and a link to no
+        /// sequence in Create 1.
         /// </summary>
         [Theory]
         [InlineData("text without colour")]
         [InlineData("video mesh")]
+        [InlineData("light without range")]
         [InlineData("create1")]
         public void PlainBundleDataLoads(string kind)
         {
@@ -107,8 +109,14 @@ namespace Scope.Tests
                 primitives[1]["material"] = 1;
                 primitives.Add(primitives[1].DeepClone());
             }
+            else if (kind == "light without range")
+            {
+                bundle.Gltf["extensions"] = Newtonsoft.Json.Linq.JObject.Parse("{'KHR_lights_punctual':{'lights':[{'type':'point'}]}}");
+                bundle.Gltf["nodes"][0]["extensions"] = Newtonsoft.Json.Linq.JObject.Parse("{'KHR_lights_punctual':{'light':0}}");
+            }
             else
             {
+                bundle.Gltf["extensions"]["TELROLIN_worklink"]["scopeFlow"]["sequences"][1]["sequenceLinks_byIndex"][""] = -1;
                 bundle.Gltf["extensions"]["TELROLIN_worklink"]["sceneComponents"]["UnityEngine.Light"] = null;
                 primitives[0].Remove();
                 primitives.Add(new Newtonsoft.Json.Linq.JObject { ["attributes"] = new Newtonsoft.Json.Linq.JObject { ["POSITION"] = 0 } });
@@ -128,6 +136,30 @@ namespace Scope.Tests
                 Assert.Equal(Color.white, GameObject.Find("Bolt").GetComponentInChildren<TMPro.TextMeshPro>().color);
             if (kind == "video mesh")
                 Assert.Single(GameObject.Find("Bolt").GetComponents<VideoPlaybackControllerSelectable>());
+            if (kind == "light without range")
+                Assert.Equal(float.MaxValue, GameObject.Find("Bolt").GetComponentInChildren<Light>().range);
+        }
+
+        [Fact]
+        public void ARenderTextureMaterialTakesTheCameraAddedLast()
+        {
+            var applier = new TargetTextureApplier();
+            var guid = Guid.NewGuid();
+            var material = new Material(Shader.Find("Standard"));
+            Camera Camera()
+            {
+                var camera = new GameObject().AddComponent<Camera>();
+                camera.gameObject.AddComponent<Scope.Publishing.GuidComponent>().SetGuid(guid);
+                camera.targetTexture = new RenderTexture(4, 4, 0);
+                return camera;
+            }
+
+            applier.AddMaterial(new MaterialTargetTexture(material, "_MainTex", guid));
+            applier.AddCamera(Camera());
+            var later = Camera();
+            applier.AddCamera(later);
+
+            Assert.Same(later.targetTexture, material.GetTexture("_MainTex"));
         }
 
         [Fact]

@@ -81,10 +81,11 @@ namespace Scope.BundleLoader
         }
 
         /// <summary>
-        /// Defaults to 0 when absent, and that value is copied straight to the Unity light's range.
+        /// Absent means unlimited in glTF; the largest float stands in for it. The value is copied
+        /// straight to the Unity light's range.
         /// </summary>
         [JsonProperty(RANGE_KEY)]
-        public float Range { get; set; }
+        public float Range { get; set; } = float.MaxValue;
 
         /// <summary>
         /// Null unless the JSON has a "spot" object. The light builder reads it for spot lights.

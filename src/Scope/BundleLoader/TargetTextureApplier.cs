@@ -76,10 +76,8 @@ namespace Scope.BundleLoader
 
 				if (candidate.IsMatchingCamera(cameraReference))
 				{
+					// The material stays listed, so a camera added later can still take it over.
 					candidate.SetTargetTexture(cameraReference);
-					// Once a material gets a camera here it is no longer offered to cameras added
-					// later.
-					unsetMaterials.RemoveAt(index);
 				}
 			}
 		}
