@@ -87,8 +87,8 @@ namespace Scope.BundleLoader
             {
                 if (obj is IWorkLinkPublishBehaviour<T> publishableObj)
                 {
-                    // topLevelObject holds the last built instance assignable to T, which is
-                    // usually the outermost one because it finishes after its children.
+                    // topLevelObject holds the last finished instance assignable to T: the outermost
+                    // one when the top level is a class, because it finishes after its children.
                     publishableObj.AfterWorkLinkDeserialize(context.topLevelObject);
                 }
                 if(obj is ICreate1HighlightSphereEffectServiceDependencyInjector injector)
@@ -195,12 +195,12 @@ namespace Scope.BundleLoader
             // Needs a parameterless constructor. Members are then filled by reflection rather than
             // through a constructor.
             object result = Activator.CreateInstance(actualType);
+            await RecursiveSetProperties(context, actualType, jtoken, result);
             if (result is T)
             {
                 T asT = (T)result;
                 context.topLevelObject = asT;
             }
-            await RecursiveSetProperties(context, actualType, jtoken, result);
 
             // Only class instances built here are recorded for post-load hooks. Primitives,
             // collections and Unity references are not.
