@@ -71,8 +71,8 @@ namespace UdpKit {
         }
 
         /// <summary>
-        /// The connect is started asynchronously, so the returned socket is not connected yet and
-        /// Connected() stays false until the callback succeeds.
+        /// The connect is started asynchronously; unless it finishes at once, the returned socket is
+        /// not connected yet and Connected() stays false until the callback succeeds.
         /// </summary>
         protected Socket BuildSocket(IPEndPoint remoteEndpoint) {
             Socket newSocket = new Socket(this.AddressFamily, this.SocketType, this.ProtocolType) {
@@ -103,9 +103,13 @@ namespace UdpKit {
             var connectEventArgs = new SocketAsyncEventArgs();
             connectEventArgs.RemoteEndPoint = remoteEndpoint;
             connectEventArgs.Completed += this.Connected;
+            // The handler reads and writes through socket, so it is stored before the connect starts.
             // ConnectAsync returns false when it finishes synchronously, and then Completed is not
-            // raised, so the threads would not start in that case.
-            newSocket.ConnectAsync(connectEventArgs);
+            // raised, so the handler is called here.
+            socket = newSocket;
+            if (!newSocket.ConnectAsync(connectEventArgs)) {
+                this.Connected(newSocket, connectEventArgs);
+            }
             return newSocket;
         }
 

@@ -30,7 +30,7 @@ namespace UdpKit {
         public IPv4UdpDotNetSocket() {
             this.recvEndPoint = new IPEndPoint(IPAddress.Any, 0);
             try {
-                socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.IpTimeToLive, true);
+                socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 // Called before Bind; without it a Windows UDP socket can report ICMP unreachable
                 // as ConnectionReset on later receives.
                 SetConnReset();
