@@ -220,12 +220,12 @@ namespace Scope {
         }
 
         private static Visibility ComputeInheritedVisibility(ScopeAsset asset) {
-            // A root asset behaves as if its parent were ShowUnHighlighted.
+            // A root asset behaves as if its parent were Solid.
             var parentIsOnScreen = asset.Parent != null ? asset.Parent.Visibility : Visibility.Solid;
 
             // A child is never more visible than its parent unless it overrides parent visibility;
-            // e.g. parent Hide with default ShowUnHighlighted gives Hide, while parent
-            // ShowUnHighlighted with default Hide gives Hide, the asset's own default.
+            // e.g. parent Hidden with default Solid gives Hidden, while parent Solid with default
+            // Hidden gives Hidden, the asset's own default.
             return parentIsOnScreen.MoreVisible(asset.DefaultState) || asset.OverrideParentVisibility ? asset.DefaultState : parentIsOnScreen;
         }
 
