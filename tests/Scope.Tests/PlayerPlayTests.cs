@@ -27,8 +27,8 @@ namespace Scope.Tests
         /// <summary>
         /// A Create 2 work instruction (data version 7): S1 ("Step 1", "Step 2") then S2 ("Step 3",
         /// "Step 4"). Step 1 moves "Base" by 2 along x and fades its child "Bolt" over 2 s, has
-        /// "Lever" that toggles Bolt hidden (beside a trigger without a type), and a screen UI with an OK button; Step 2 jumps to
-        /// Step 4 when #temp &gt; 50; Step 3 holds a quiz item.
+        /// "Lever" that toggles Bolt hidden (beside a trigger without a type), and a screen UI with
+        /// an OK button; Step 2 jumps to Step 4 when #temp &gt; 50; Step 3 holds a quiz item.
         /// </summary>
         public static BundleFile PlayBundle(out Guid[] steps)
         {
